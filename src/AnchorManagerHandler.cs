@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+using XNode;
+
+public class AnchorManagerHandler : MonoBehaviour
+{
+    public TextAnchor parentPosition;
+}

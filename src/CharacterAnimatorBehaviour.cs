@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.AI;
+
+
+public class CharacterAnimatorBehaviour : StateMachineBehaviour
+{
+    private float runSpeed;
+    private float walkSpeed;
+    public int maxAttacks = 1;
+
+    private void OnEnable()
+    {
+        runSpeed = CharacterSettings.Instance.runningSpeed;
+        walkSpeed = CharacterSettings.Instance.walkingSpeed;
+    }
+
+    public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        var agent = animator.GetComponent<NavMeshAgent>();
+
+        var velocity = 0f;
+
+        var targetSpeed = Mathf.InverseLerp(0, runSpeed, agent.velocity.magnitude);
+
+        var sped = animator.GetFloat("MovingSpeed");
+
+        animator.SetFloat("MovingSpeed", 
+                            targetSpeed);
+
+    }
+
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        animator.SetInteger("AttackRandom", UnityEngine.Random.Range(0, maxAttacks));
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CharacterCanMoveOnEnter : StateMachineBehaviour
+{
+    public bool canMove;
+
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        animator.GetComponent<Character>().canMove = canMove;
+    }
+}

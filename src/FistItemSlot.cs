@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public class FistItemSlot : ItemSlotQuick
+{
+    public FistItemSlot() { }
+}

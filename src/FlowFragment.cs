@@ -1,0 +1,8 @@
+using UnityEngine;
+using Sirenix.OdinInspector;
+
+public class FlowFragment : Fragment
+{
+	public string				description;
+
+}

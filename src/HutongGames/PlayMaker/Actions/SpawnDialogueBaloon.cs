@@ -1,0 +1,53 @@
+using UnityEngine;
+
+namespace HutongGames.PlayMaker.Actions
+{
+    [ActionCategory("Dialogue")]
+    public class SpawnDialogueBaloon : FsmStateAction
+    {
+        [RequiredField]
+        [Tooltip("The entity which is supposed to have the balloon hover over them")]
+        public FsmOwnerDefault gameObject;
+
+        [Tooltip("Text of the baloon")]
+        public DialogueFragment dialogueFragment;
+
+        [Tooltip("Does this baloon has custom offset?")]
+        public bool usesCustomOffset;
+
+        [Tooltip("Custom Offset.")]
+        public Vector3 customOffset;
+
+        [Tooltip("Event to send when finished.")]
+        public FsmEvent finishEvent;
+
+        public override void Reset()
+        {
+            gameObject = null;
+            finishEvent = null;
+        }
+
+        public override void OnEnter()
+        {
+            Character character = Fsm.GetOwnerDefaultTarget(gameObject).GetComponent<Character>();
+            if (character?.CurrentHealth <= 0)
+            {
+                Finish();
+                return;
+            }
+
+            if (usesCustomOffset)
+                DialogueManager.Instance.SpawnBalloon(dialogueFragment, Fsm.GetOwnerDefaultTarget(gameObject), customOffset);
+            else
+                DialogueManager.Instance.SpawnBalloon(dialogueFragment, Fsm.GetOwnerDefaultTarget(gameObject));
+            DialogueManager.Instance.WorldBalloonFinished += FinishFunction;
+        }
+
+        void FinishFunction()
+        {
+            DialogueManager.Instance.WorldBalloonFinished -= FinishFunction;
+            Fsm.Event(finishEvent);
+            Finish();
+        }
+    }
+}

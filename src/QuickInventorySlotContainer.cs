@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class QuickInventorySlotContainer : MonoBehaviour
+{
+	public void SetAsFirst(ItemSlot item)
+	{
+	}
+}
