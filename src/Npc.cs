@@ -24,7 +24,7 @@ public class Npc : Brain
             Target target = character.PickTarget() ?? character.targets[0];          
             if (character.storedHotspot != null)
             {
-                character.TryToActivate(entered: true);
+                character.TryToActivate(forceMove: true);
             }
             else if (target.inSight)
             {

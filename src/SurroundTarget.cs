@@ -26,7 +26,7 @@ public class SurroundTarget : ActionLeafNode
     {
         Setup(character);
 
-        if (targetsPositions.TryGetValue(character.gameObject.GetHashCode(), out Vector3 targetPosition) && character.currentTarget != null && Vector3.Distance(targetPosition, character.currentTarget.character.transform.position) > .3f
+        if (targetsPositions.TryGetValue(character.GetHashCode(), out Vector3 targetPosition) && character.currentTarget != null && Vector3.Distance(targetPosition, character.currentTarget.character.transform.position) > .3f
             || !movementPositions.TryGetValue(character.gameObject.GetHashCode(), out Vector3 movementPosition))
         {
             if (character.blockingCharacter != null && teammates.ContainsKey(character.blockingCharacter.GetHashCode()))
@@ -113,8 +113,8 @@ public class SurroundTarget : ActionLeafNode
     {
         if (movementPositions.ContainsKey(character.gameObject.GetHashCode()))
             movementPositions.Remove(character.gameObject.GetHashCode());
-        if (targetsPositions.ContainsKey(character.gameObject.GetHashCode()))
-            targetsPositions.Remove(character.gameObject.GetHashCode());
+        if (targetsPositions.ContainsKey(character.GetHashCode()))
+            targetsPositions.Remove(character.GetHashCode());
 
         if (teammates.ContainsValue(character.GetHashCode()))
         {

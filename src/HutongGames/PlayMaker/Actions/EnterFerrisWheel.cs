@@ -137,7 +137,7 @@ namespace HutongGames.PlayMaker.Actions
 				else
 				{
 					// Rotating
-					rot.z += Time.deltaTime * (Mathf.Lerp(0, rotator.rotationSpeed, leavingAnimationCurve.curve.Evaluate(timeCounter / arrivingLerpTime.Value)));
+					rot.z += Time.deltaTime * (Mathf.Lerp(0, rotator.rotationSpeed, leavingAnimationCurve.curve.Evaluate(timeCounter / leavingLerpTime.Value)));
 					rotator.rotatingObject.transform.eulerAngles = rot;
 					timeCounter += Time.deltaTime;
 

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "clue", menuName = "Items/Clue")]
+public class Clue : Item
+{
+	public GameObject object3DView;
+}

@@ -1,0 +1,12 @@
+public enum DoorState
+{
+	Close,
+	Open
+}
+
+public enum DoorStartingState
+{
+	Close,
+	OpenLeft,
+	OpenRight
+}

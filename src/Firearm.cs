@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "firearm", menuName = "Items/Firearm")]
+public class Firearm : Weapon
+{
+	public int startingAmmo;
+	public string fireFXEventName;
+}

@@ -1,0 +1,7 @@
+public enum HotspotActivationDistance
+{
+	OnPoint,
+	Short,
+	Long,
+	Custom
+}

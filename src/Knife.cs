@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "knife", menuName = "Items/Knife")]
+public class Knife : Weapon
+{
+}

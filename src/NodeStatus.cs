@@ -1,0 +1,6 @@
+public enum NodeStatus
+{
+	Success,
+	Failure,
+	Running
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Assertions; the game only imports the namespace (engine stand-in, see README).
+namespace UnityEngine.Assertions
+{
+	public static class Assert
+	{
+		public static void IsTrue(bool condition, string message = null)
+		{
+			if (!condition)
+				Debug.LogError("Assertion failed. " + message);
+		}
+	}
+}

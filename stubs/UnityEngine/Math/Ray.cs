@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine's Ray (engine stand-in, see README).
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		public Vector3 origin;
+		private Vector3 dir;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			dir = direction.normalized;
+		}
+
+		public Vector3 direction
+		{
+			get { return dir; }
+			set { dir = value.normalized; }
+		}
+
+		public Vector3 GetPoint(float distance)
+		{
+			return origin + dir * distance;
+		}
+	}
+}

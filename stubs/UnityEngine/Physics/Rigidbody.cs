@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine's Rigidbody: holds its settings, no solver moves it (engine stand-in, see README).
+namespace UnityEngine
+{
+	public class Rigidbody : Component
+	{
+		public bool useGravity = true;
+		public bool isKinematic;
+		public Vector3 velocity;
+
+		// Stand-in host read: the sum of the forces added so far.
+		public Vector3 addedForce { get; private set; }
+
+		public void AddForce(Vector3 force)
+		{
+			addedForce += force;
+		}
+	}
+}
