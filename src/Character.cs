@@ -425,8 +425,9 @@ public class Character : MonoBehaviour {
 				}
 			}
 		}
-		// Initialize health value
-		CurrentHealth = this.Person ? this.Person.maxHealth : 0;
+		// Initialize health value, unless set before Start (AllyStart hands in the saved health)
+		if (CurrentHealth == 0)
+			CurrentHealth = this.Person ? this.Person.maxHealth : 0;
 
 		SetVisionRange();
 		// If there is a patrol fsm available on the list of components, enable it and initialize the lastpoint variable

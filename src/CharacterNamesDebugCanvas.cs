@@ -19,6 +19,12 @@ public class CharacterNamesDebugCanvas : MonoBehaviour
 		}
         Character.CharacterAdded += AddText;
 	}
+
+	// The event is static: a destroyed canvas must not go on adding labels.
+	void OnDestroy ()
+	{
+		Character.CharacterAdded -= AddText;
+	}
 	
 	void Update ()
 	{

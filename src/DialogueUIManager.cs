@@ -103,6 +103,8 @@ public class DialogueUIManager : MonoBehaviour
 				button.GetComponentInChildren<TextAdjuster>().Rebuild();
             }
 		}
+
+		choicesLayout.Reposition();
 	}
 
 	public void Clean()

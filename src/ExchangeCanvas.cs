@@ -109,6 +109,8 @@ public class ExchangeCanvas : InventoryCanvasManager
         public override void AddTo(Transform grid, ItemSlot item)
         {
             base.AddTo(grid,item);
+            // Stacked onto a slot already in the grid (and listed), the dragged slot is destroyed: it must not be counted.
+            if (item.transform.parent != grid) { EstimateValue(); return; }
             if (grid == playerDestination)
             {
                 if(playerDestinationSlots == null) playerDestinationSlots = new List<ItemSlot>();

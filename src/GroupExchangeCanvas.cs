@@ -203,7 +203,7 @@ public class GroupExchangeCanvas : InventoryCanvasManager
             }
             item.count = 0;
 
-            item.transform.SetParent(grid);
+            // Kept out of the grid: until the end of the frame UpdateList would list the emptied slot again.
             Destroy(item.gameObject);
         }else{
             item.transform.SetParent(grid);

@@ -160,6 +160,13 @@ public class Hotspot : MonoBehaviour
 		effect.PlaySound(character);
 		// The caller subscribes to Finished right after Load, so the effect never starts in the same call.
 		yield return null;
+		// An attack's fill is the aimed hit chance (Brain.Aim), not a loading time: the actuator strikes this character now.
+		if (effect is Attack && character)
+		{
+			actuator.brain.Attack(actuator, actuator.targets.Find(x => x.character == character) ?? character);
+			OnFinished();
+			yield break;
+		}
 		for (float time = 0f; !instant && time < effect.loadingTime; time += Time.deltaTime)
 		{
 			loadAmount = time / effect.loadingTime;

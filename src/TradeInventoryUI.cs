@@ -25,7 +25,9 @@ public class TradeInventoryUI : IconInventoryUI
         tradingItemGrid.GetComponentsInChildren<ItemSlot>(itemSlots);
         foreach (ItemSlot itemSlot in itemSlots)
         {
-            character.inventory.Add(itemSlot.item);
+            for (int j = 0; j < itemSlot.count; j++){
+                character.inventory.Add(itemSlot.item);
+            }
         }
 
         character.inventory.items.AddRange(excludedClues);

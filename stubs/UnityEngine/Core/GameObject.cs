@@ -123,10 +123,14 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
+		// The object's own components are found even while it is inactive (InfoInventoryPanel reaches the Button of a
+		// button object it has hidden itself, in OnEnable and OnDisable); inactive children are skipped.
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			List<T> list = new List<T>();
-			Collect(list, true, includeInactive);
+			Collect(list, false, false);
+			if (list.Count == 0)
+				Collect(list, true, includeInactive);
 			return list.Count > 0 ? list[0] : default(T);
 		}
 

@@ -15,6 +15,24 @@ namespace UnityEngine
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
 			Cloner.FillSerialized(so);
+			// As the engine does for a new or loaded asset: Awake, then OnEnable (any visibility).
+			foreach (string message in new[] { "Awake", "OnEnable" })
+				for (Type t = type; t != null && t != typeof(ScriptableObject); t = t.BaseType)
+				{
+					System.Reflection.MethodInfo m = t.GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+					if (m != null)
+					{
+						try
+						{
+							m.Invoke(so, null);
+						}
+						catch (System.Reflection.TargetInvocationException e)
+						{
+							StandInHost.Report(e.InnerException);
+						}
+						break;
+					}
+				}
 			return so;
 		}
 	}

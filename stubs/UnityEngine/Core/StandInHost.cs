@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -61,15 +62,20 @@ namespace UnityEngine
 					b.started = true;
 					b.Call("Start");
 				}
-			Each("FixedUpdate");
-			RunCoroutines(Phase.Fixed);
-			Physics.StepTriggers();
+			// The physics step runs on scaled time: while the game is paused (timeScale 0) there is none.
+			if (Time.timeScale > 0f)
+			{
+				Each("FixedUpdate");
+				RunCoroutines(Phase.Fixed);
+				Physics.StepTriggers();
+			}
 			Each("Update");
 			RunCoroutines(Phase.Update);
 			foreach (Invocation inv in invokes.ToArray())
 				if (inv.at <= Time.time && invokes.Remove(inv) && inv.target && inv.target.gameObject.activeInHierarchy)
 					inv.target.Call(inv.method);
 			Each("LateUpdate");
+			Render();
 			RunCoroutines(Phase.EndOfFrame);
 
 			foreach (KeyValuePair<Object, float> d in pendingDestroy.ToArray())
@@ -88,6 +94,34 @@ namespace UnityEngine
 			foreach (Behaviour b in behaviours.ToArray())
 				if (b.live && b.started)
 					b.Call(method);
+		}
+
+		// Each enabled camera renders: the behaviours beside it get OnRenderImage(source, destination), as image effects do.
+		static readonly Dictionary<Type, MethodInfo> renderImage = new Dictionary<Type, MethodInfo>();
+
+		static void Render()
+		{
+			foreach (Camera camera in LiveComponents<Camera>())
+				if (camera.enabled)
+					foreach (Component c in camera.gameObject.components.ToArray())
+					{
+						MethodInfo m;
+						if (!renderImage.TryGetValue(c.GetType(), out m))
+							renderImage[c.GetType()] = m = c.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+								null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
+						if (m == null || !(c is Behaviour b) || !b.live)
+							continue;
+						RenderTexture source = new RenderTexture();
+						try
+						{
+							m.Invoke(b, new object[] { source, null });
+						}
+						catch (TargetInvocationException e)
+						{
+							Report(e.InnerException);
+						}
+						Object.Destroy(source);
+					}
 		}
 
 		static void RunCoroutines(Phase phase)
@@ -149,6 +183,7 @@ namespace UnityEngine
 			Time.fixedDeltaTime = 0.02f;
 			SceneManagement.SceneManager.Reset();
 			Application.openedURLs.Clear();
+			Graphics.StandInLastBlitMaterial = null;
 			Application.scenesInBuild.Clear();
 			AudioSource.played.Clear();
 			Application.targetFrameRate = -1;

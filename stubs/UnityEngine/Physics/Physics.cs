@@ -44,8 +44,9 @@ namespace UnityEngine
 			{
 				Bounds b = c.bounds;
 				float distance;
-				// As in Unity, a ray does not hit a collider it starts inside.
-				if (!b.Contains(ray.origin) && Enter(b, ray, out distance) && distance <= maxDistance)
+				// As in Unity, a ray does not hit a collider it starts inside; one starting on its surface and going in hits it at 0.
+				if ((!b.Contains(ray.origin) || !b.Contains(ray.origin - ray.direction * 1e-4f) && b.Contains(ray.origin + ray.direction * 1e-4f))
+					&& Enter(b, ray, out distance) && distance <= maxDistance)
 				{
 					maxDistance = distance;
 					hitInfo = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = c };

@@ -44,7 +44,7 @@ namespace HutongGames.PlayMaker.Actions
                     }
                 }
 
-                player.currentHealth = playerTargetHealth;
+                player.CurrentHealth = playerTargetHealth;
             }
             Finish();
         }

@@ -71,8 +71,12 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
+		// Stand-in only: the material of the last Blit (nothing is drawn), so the host can read what an image effect set.
+		public static Material StandInLastBlitMaterial;
+
 		public static void Blit(Texture source, RenderTexture dest, Material mat)
 		{
+			StandInLastBlitMaterial = mat;
 		}
 	}
 }
