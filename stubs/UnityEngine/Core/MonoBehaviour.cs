@@ -56,10 +56,5 @@ namespace UnityEngine
 		{
 			StandInHost.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return StandInHost.invokes.Exists(i => i.target == this && i.method == methodName);
-		}
 	}
 }

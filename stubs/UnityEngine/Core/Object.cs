@@ -12,7 +12,6 @@ namespace UnityEngine
 
 		readonly int id;
 		internal bool destroyed;
-		internal bool destroyPending;
 		string objectName = "";
 
 		public Object()

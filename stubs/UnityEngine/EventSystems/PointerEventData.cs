@@ -8,22 +8,13 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public struct RaycastResult
-	{
-		public GameObject gameObject;
-	}
-
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left, Right, Middle }
 
 		public Vector2 position;
 		public Vector2 delta;
-		public Vector2 pressPosition;
 		public InputButton button;
-		public GameObject pointerEnter;
-		public GameObject pointerDrag;
-		public RaycastResult pointerCurrentRaycast;
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
 		{

@@ -31,7 +31,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get; }
 		public bool isLoaded { get { return SceneManager.loaded.Contains(name); } }
-		public bool IsValid() { return name != null; }
 	}
 
 	public static class SceneManager
