@@ -11,11 +11,14 @@ using UnityEngine.UI;
 static class Program
 {
 	static UIManager ui;
+	static Button levelButton;
 	static string shown;
 
 	static int Main()
 	{
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("game-example").FullName;
+		Application.scenesInBuild.Add("Level 1");
+		StandInHost.SceneLoaded += scene => LevelScene();
 		SettingsAssets();
 		FirstScene();
 		Run(1);
@@ -25,16 +28,9 @@ static class Program
 		Press(() => ui.SetState("CharacterSelectionScreen"));
 		Press(() => ui.SetState("LevelSelection"));
 
-		// A level entry loads its level: the loading screen, then the chapter title, then the level.
-		Press(() =>
-		{
-			ui.stateAfterLoading = "Level";
-			ui.LoadingScene(true);
-		});
-		// The level scene comes in (the engine builds its objects) and the loader reports it loaded; the
-		// loading screen stays up for its minimum time.
-		LevelScene();
-		ui.LevelLoaded();
+		// The level entry loads its level: the loading screen (up for its minimum time while the scene
+		// comes in and the engine builds its objects), then the chapter title, then the level.
+		Press(() => levelButton.OnPointerClick(new PointerEventData(EventSystem.current)));
 		Run(90);
 		Press(() => ui.chapterTitleContinueButton.OnPointerClick(new PointerEventData(EventSystem.current)));
 
@@ -164,6 +160,7 @@ static class Program
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		new GameObject("FXManager").AddComponent<FXManager>();
 		new GameObject("StoredGameDataManager").AddComponent<StoredGameDataManager>();
+		new GameObject("SceneLoader").AddComponent<SceneLoader>();
 
 		GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
 		canvas.SetActive(false);
@@ -177,6 +174,12 @@ static class Program
 		ui.settingsScreenPanel = Panel("SettingsScreen");
 		ui.characterSelectionScreenPanel = Panel("CharacterSelectionScreen");
 		ui.levelSelectionScreenPanel = Panel("LevelSelection");
+		ui.levelSelectionScreenPanel.SetActive(false);
+		ui.levelSelectionScreenPanel.AddComponent<SelectionScreenManager>();
+		levelButton = Ui<Button>(ui.levelSelectionScreenPanel.transform, "Level 1");
+		LoadLevelAction load = Asset<LoadLevelAction>("load level 1");
+		load.sceneName = "Level 1";
+		levelButton.gameObject.AddComponent<ActivableObject>().actions.Add(load);
 		ui.comingSoonScreen = Panel("ComingSoon");
 		ui.sharingScreenPanel = Panel("SharingScreen");
 		ui.tradingScreenPanel = Panel("TradingScreen");

@@ -30,12 +30,17 @@ public class ScreenFlowTests
 		Assert.False(ui.titleScreenPanel.activeSelf || ui.homeScreenPanel.activeSelf);
 		Assert.True(ui.levelSelectionScreenPanel.activeSelf);
 
-		ui.stateAfterLoading = "Level";
-		ui.LoadingScene(true);
+		// The level entry's action loads the level scene, whose objects the engine builds as it comes in.
+		Character player = null;
+		Application.scenesInBuild.Add("Level 1");
+		StandInHost.SceneLoaded += scene => player = World.Player(Vector3.zero);
+		new GameObject("SceneLoader").AddComponent<SceneLoader>();
+		LoadLevelAction loadLevel = World.Asset<LoadLevelAction>();
+		loadLevel.sceneName = "Level 1";
+		loadLevel.StartAction(ui.levelSelectionScreenPanel);
 		Assert.True(ui.loadingPanel.activeSelf);
-		Character player = World.Player(Vector3.zero);
-		ui.LevelLoaded();
 		StandInHost.Frames(50);
+		Assert.NotNull(player);
 		Assert.Equal("Loading", Current);
 		StandInHost.Frames(20);
 		Assert.Equal("ChapterScreen", Current);
