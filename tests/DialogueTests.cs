@@ -353,6 +353,32 @@ public class DialogueTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
+	// The list action says one of its lines over its owner and ends when the balloon is read; a dead owner says nothing.
+	[Fact]
+	public void BalloonFromListSaysOneOfItsLinesUnlessItsOwnerIsDead()
+	{
+		Conversation(World.Person("Lele"), Table(50, false));
+		DialogueSettings.Instance.inGameBaloonPrefab = Prefab("World Balloon", new Vector2(300, 100), typeof(FollowUITarget), typeof(Animator));
+		Character guard = World.Character("Guard", World.Asset<Civilian>(), new Vector3(3, 0, 4));
+		Character body = World.Character("Body", World.Asset<Civilian>(), new Vector3(-3, 0, 4));
+		StandInHost.Frame();
+		body.CurrentHealth = 0;
+		PlayMakerFSM silent = Fsm(body.gameObject, new SpawnDialogueBaloonFromList { dialogueFragments = new[] { Line(null, "...") } }, "FINISHED");
+		PlayMakerFSM fsm = Fsm(guard.gameObject, new SpawnDialogueBaloonFromList
+		{
+			dialogueFragments = new[] { Line(null, "Halt!"), Line(null, "Who goes there?") },
+			finishEvent = new FsmEvent("DONE"),
+		});
+		StandInHost.Frames(2);
+		Assert.Equal("Done", silent.ActiveStateName);
+		FollowUITarget balloon = Assert.Single(UIManager.instance.worldBalloonsTransform.GetComponentsInChildren<FollowUITarget>());
+		Assert.Equal(guard.gameObject, balloon.target);
+		Assert.Contains(balloon.GetComponentInChildren<TextMeshProUGUI>().text, new[] { "Halt!", "Who goes there?" });
+		StandInHost.Frames(150);
+		Assert.Equal("Done", fsm.ActiveStateName);
+		Assert.Empty(StandInHost.Exceptions);
+	}
+
 	[Fact]
 	public void NodeDialogueStacksBalloonsAndSendsTheChosenAnswersEvent()
 	{

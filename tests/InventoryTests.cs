@@ -264,11 +264,19 @@ public class InventoryTests : IDisposable
 		Firearm gun = Inv.Item<Firearm>("gun");
 		Clue letter = Inv.Item<Clue>("letter");
 		Inv.Give(player, gun, gun, Inv.Item<Knife>("knife"));
+		PlayMakerFSM quest = new GameObject("Quest FSM").AddComponent<PlayMakerFSM>();
+		quest.AddState("Wait", new WaitForInventoryItem { item = letter });
+		quest.AddState("Found");
+		quest.AddTransition("Wait", "FINISHED", "Found");
+		StandInHost.Frame();
+		Assert.Equal("Wait", quest.ActiveStateName);
 		new GameObject("Events FSM").AddComponent<PlayMakerFSM>().AddState("Give", new AddItemToInventory { item = letter });
 		CharacterInventoryUI ui = Inv.InventoryScreen();
 		InfoInventoryPanel info = ui.transform.parent.GetComponentInChildren<InfoInventoryPanel>(true);
 		StandInHost.Frame();
 
+		StandInHost.Frame();
+		Assert.Equal("Found", quest.ActiveStateName);
 		ui.transform.parent.gameObject.SetActive(true);
 		Assert.Equal(new[] { 2, 1, 1 }, Inv.Slots(ui.itemGrid).Select(s => s.count));
 		Assert.Equal(Color.blue, Inv.SlotOf(ui.itemGrid, letter).backgroundImage.color);
