@@ -339,7 +339,7 @@ public class InventoryTests : IDisposable
 		Assert.False(CharacterInventoryUI.hideMode);
 	}
 
-	// The quick bar: the firearm slot (the equipped one first) arms the player, pressing it again opens the queue of the other firearms, the fist slot disarms.
+	// The quick bar: the firearm slot (the equipped one first) arms the player, pressing it again opens the queue of the other firearms, the fist slot disarms; an inventory slot that is usable arms him with its item.
 	[Fact]
 	public void QuickBarSwitchesTheHeldWeapon()
 	{
@@ -362,6 +362,11 @@ public class InventoryTests : IDisposable
 		Assert.Same(gun, player.HeldWeapon);
 		Inv.Press(bar.fistItemSlot);
 		Assert.Null(player.HeldWeapon);
+		ItemSlotUsable usable = UnityEngine.Object.Instantiate(Inv.Slot<ItemSlotUsable>(), bar.transform).GetComponent<ItemSlotUsable>();
+		usable.canvasManager = bar.canvasManager;
+		usable.item = rifle;
+		Inv.Press(usable);
+		Assert.Same(rifle, player.HeldWeapon);
 		StandInHost.Frames(10);
 	}
 
