@@ -72,7 +72,10 @@ public class Hotspot : MonoBehaviour
 
 		if (UIManager.instance && UIManager.instance.iconPrefab)
 		{
-			iconObject = Instantiate(UIManager.instance.iconPrefab, UIManager.instance.transform);
+			// The icons belong to the level HUD (UIManager hands iconPrefab to the Level state), under its own widgets.
+			Transform holder = UIManager.instance.level ? UIManager.instance.level.transform : UIManager.instance.transform;
+			iconObject = Instantiate(UIManager.instance.iconPrefab, holder);
+			iconObject.transform.SetAsFirstSibling();
 			iconObject.name = name + " icon";
 			Image[] images = iconObject.GetComponentsInChildren<Image>(true);
 			iconImage = images[0];

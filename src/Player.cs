@@ -44,7 +44,9 @@ public sealed class Player : Brain
 
 		if (hotspot && hotspot != character.hisHotspot && hotspot.GetCurrentEffect(character.CurrentMode) != null)
 		{
-			character.TryToActivate(hotspot, true);
+			// An attack waits until the character can attack again, as its greyed icon does.
+			if (!(hotspot.GetCurrentEffect(character.CurrentMode) is Attack) || character.canAttack)
+				character.TryToActivate(hotspot, true);
 		}
 		else if (Physics.Raycast(ray, out hit, Mathf.Infinity, LayerMask.GetMask("Ground")))
 		{

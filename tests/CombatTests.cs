@@ -40,7 +40,7 @@ public class CombatTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
-	// In Action mode a click on the enemy's hotspot (an Attack effect) strikes it with the hit chance aimed so far.
+	// In Action mode a click on the enemy's hotspot (an Attack effect) strikes it with the hit chance aimed so far, once the player can attack.
 	[Fact]
 	public void PlayerClickOnTheEnemyAttacksIt()
 	{
@@ -53,9 +53,18 @@ public class CombatTests
 		player.SwitchMode();
 		StandInHost.Frames(30);
 
-		Input.SetMouse(eye.AddComponent<Camera>().WorldToScreenPoint(npc.transform.position + Vector3.up), true);
+		Vector3 onNpc = eye.AddComponent<Camera>().WorldToScreenPoint(npc.transform.position + Vector3.up);
+		// While the player cannot attack (an attack still playing), the click is ignored.
+		player.canAttack = false;
+		Input.SetMouse(onNpc, true);
 		StandInHost.Frame();
-		Input.SetMouse(Input.mousePosition, false);
+		Input.SetMouse(onNpc, false);
+		StandInHost.Frame();
+		Assert.Null(player.storedHotspot);
+		player.canAttack = true;
+		Input.SetMouse(onNpc, true);
+		StandInHost.Frame();
+		Input.SetMouse(onNpc, false);
 		Assert.Same(npc.hisHotspot, player.storedHotspot);
 		StandInHost.Frames(15);
 		Assert.Same(npc, player.attackedCharacter);
