@@ -2,23 +2,30 @@
  * Sizes the answers rect to its dialogue options: as many grid columns as fit the width, and the
  * height of the rows the active options fill, so DialogueManager can place the timer above it.
  */
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 [RequireComponent(typeof(GridLayoutGroup))]
 public class DialogueOptionsLayout : MonoBehaviour
 {
+	// DialogueManager destroys the previous options just before adding the new ones, and they stay
+	// children until the end of that frame: the options counted last time are not counted again.
+	HashSet<Transform> counted = new HashSet<Transform>();
+
 	public void Calculate()
 	{
 		GridLayoutGroup grid = GetComponent<GridLayoutGroup>();
 		RectTransform rectTransform = GetComponent<RectTransform>();
 
-		int options = 0;
+		HashSet<Transform> current = new HashSet<Transform>();
 		foreach (Transform child in transform)
 		{
-			if (child.gameObject.activeSelf && child.GetComponent<DialogueOption>() != null)
-				options++;
+			if (child.gameObject.activeSelf && child.GetComponent<DialogueOption>() != null && !counted.Contains(child))
+				current.Add(child);
 		}
+		counted = current;
+		int options = current.Count;
 
 		float width = rectTransform.rect.width - grid.padding.left - grid.padding.right;
 		int columns = Mathf.FloorToInt(Mathf.Max(1, (width + grid.spacing.x) / (grid.cellSize.x + grid.spacing.x)));

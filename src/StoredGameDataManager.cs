@@ -98,7 +98,10 @@ public class StoredGameDataManager : MonoBehaviour
 	{
 		storedGameData.currentLevelIndex = levelIndex;
 		storedGameData.levelCompleted = false;
+		// The character chosen on the selection screen plays the new level.
+		SelectableCharacter character = storedGameData.currentLevelStatus.selectableCharacters;
 		storedGameData.currentLevelStatus = CopyLevelStatus(GameDataSettings.Instance.firstLevelStatus);
+		storedGameData.currentLevelStatus.selectableCharacters = character;
 		storedGameData.hiddenItem = null;
 		DialogueManager.currentVariables = null;
 		Save();

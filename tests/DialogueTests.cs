@@ -353,6 +353,32 @@ public class DialogueTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
+	// A choice that follows the player's answer at once is sized for its own options, not also for the ones just destroyed.
+	[Fact]
+	public void FollowUpChoiceIsSizedForItsOwnOptions()
+	{
+		Person lele = World.Person("Lele"), bruno = World.Person("Bruno");
+		Dialogue dialogue = World.Asset<Dialogue>("Two questions");
+		Hub first = Link(Link(dialogue, Line(bruno, "Who sent you?")), World.Asset<Hub>());
+		DialogueFragment answer = Link(first, Line(lele, "Nobody."));
+		Link(first, Line(lele, "A friend."));
+		Link(first, Line(lele, "Your boss."));
+		Hub second = Link(answer, World.Asset<Hub>());
+		Link(second, Line(lele, "Really."));
+		Link(second, Line(lele, "Forget it."));
+		Talk talk = Conversation(lele, Table(50, false));
+		talk.manager.Init(dialogue);
+		StandInHost.Frames(15);
+		Tap();
+		Tap();
+		Click(talk.answers.GetComponentsInChildren<DialogueOption>()[0].button);
+		StandInHost.Frames(60);
+		for (int i = 0; i < 4 && talk.answers.GetComponentsInChildren<DialogueOption>().Length != 2; i++)
+			Tap();
+		Assert.Equal(2, talk.answers.GetComponentsInChildren<DialogueOption>().Length);
+		Assert.Equal(2 * 120f, ((RectTransform)talk.answers).sizeDelta.y);
+	}
+
 	// The list action says one of its lines over its owner and ends when the balloon is read; a dead owner says nothing.
 	[Fact]
 	public void BalloonFromListSaysOneOfItsLinesUnlessItsOwnerIsDead()

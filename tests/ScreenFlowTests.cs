@@ -130,11 +130,13 @@ public class ScreenFlowTests
 	[Fact]
 	public void OverwriteYesStartsTheLevelItWasGivenAfterOpeningThenRunsItsActions()
 	{
+		StoredGameDataManager.instance.SelectCharacter(SelectableCharacter.Spadino);
 		RecordedAction action = World.Asset<RecordedAction>();
 		ui.SetOverrideScreen(3, new List<ElementAction> { action });
 		Assert.True(ui.overwriteScreenPanel.activeSelf);
 		ui.overwriteScreenYesButton.GetComponent<Button>().OnPointerClick(null);
 		Assert.Equal(3, StoredGameDataManager.instance.GetCurrentLevelIndex());
+		Assert.Equal(SelectableCharacter.Spadino, StoredGameDataManager.instance.GetCurrentLevelStatus().selectableCharacters);
 		Assert.Same(ui.overwriteScreenYesButton.gameObject, action.target);
 	}
 }
