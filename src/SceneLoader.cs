@@ -6,6 +6,9 @@ public class SceneLoader : MonoBehaviour
 {
 	public static SceneLoader instance;
 
+	// The level running now; a load replaces it and its source scene.
+	static string currentLevel;
+
 	void Awake()
 	{
 		if (instance == null)
@@ -35,12 +38,16 @@ public class SceneLoader : MonoBehaviour
 			yield return null;
 		}
 
-		// A reload replaces the running copy of the level.
-		if (SceneManager.GetSceneByName(sceneName).isLoaded)
+		// The running level (or, on a reload, the running copy of this one) and its source scene go first.
+		foreach (string running in new[] { currentLevel, currentLevel + " source", sceneName })
 		{
-			AsyncOperation unloading = SceneManager.UnloadSceneAsync(sceneName);
-			yield return new WaitUntil(() => unloading.isDone);
+			if (running != null && SceneManager.GetSceneByName(running).isLoaded)
+			{
+				AsyncOperation unloading = SceneManager.UnloadSceneAsync(running);
+				yield return new WaitUntil(() => unloading.isDone);
+			}
 		}
+		currentLevel = sceneName;
 
 		if (loadingSource != null)
 			loadingSource.allowSceneActivation = true;

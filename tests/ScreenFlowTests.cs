@@ -71,6 +71,16 @@ public class ScreenFlowTests
 		Assert.Single(ui.GetComponentsInChildren<CharacterQuickInventoryUI>());
 		Assert.Equal(new[] { "HomeScreen", "CharacterSelectionScreen", "LevelSelection", "Loading", "ChapterScreen", "Inventory" },
 			AnalyticsEvent.Sent.Select(s => s.Replace("ScreenVisit:", "")));
+
+		// The next level's entry replaces the running level.
+		Application.scenesInBuild.Add("Level 2");
+		Character firstPlayer = player;
+		ui.SetState("LevelSelection");
+		loadLevel.sceneName = "Level 2";
+		loadLevel.StartAction(ui.levelSelectionScreenPanel);
+		StandInHost.Frames(70);
+		Assert.False(firstPlayer);
+		Assert.Same(player, Character.GetPlayer());
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
