@@ -10,22 +10,27 @@ using UnityEngine.UI;
 public class DialogueOptionsLayout : MonoBehaviour
 {
 	// DialogueManager destroys the previous options just before adding the new ones, and they stay
-	// children until the end of that frame: the options counted last time are not counted again.
-	HashSet<Transform> counted = new HashSet<Transform>();
+	// children until the end of that frame: only the options added since the last frame count.
+	readonly HashSet<Transform> previous = new HashSet<Transform>();
+
+	void LateUpdate()
+	{
+		previous.Clear();
+		foreach (Transform child in transform)
+			previous.Add(child);
+	}
 
 	public void Calculate()
 	{
 		GridLayoutGroup grid = GetComponent<GridLayoutGroup>();
 		RectTransform rectTransform = GetComponent<RectTransform>();
 
-		HashSet<Transform> current = new HashSet<Transform>();
+		int options = 0;
 		foreach (Transform child in transform)
 		{
-			if (child.gameObject.activeSelf && child.GetComponent<DialogueOption>() != null && !counted.Contains(child))
-				current.Add(child);
+			if (child.gameObject.activeSelf && child.GetComponent<DialogueOption>() != null && !previous.Contains(child))
+				options++;
 		}
-		counted = current;
-		int options = current.Count;
 
 		float width = rectTransform.rect.width - grid.padding.left - grid.padding.right;
 		int columns = Mathf.FloorToInt(Mathf.Max(1, (width + grid.spacing.x) / (grid.cellSize.x + grid.spacing.x)));

@@ -353,27 +353,19 @@ public class DialogueTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
-	// A choice that follows the player's answer at once is sized for its own options, not also for the ones just destroyed.
+	// A choice right after the player's single line is sized for its own options, not also for that line's option destroyed the same frame.
 	[Fact]
-	public void FollowUpChoiceIsSizedForItsOwnOptions()
+	public void ChoiceAfterASinglePlayerLineIsSizedForItsOwnOptions()
 	{
 		Person lele = World.Person("Lele"), bruno = World.Person("Bruno");
-		Dialogue dialogue = World.Asset<Dialogue>("Two questions");
-		Hub first = Link(Link(dialogue, Line(bruno, "Who sent you?")), World.Asset<Hub>());
-		DialogueFragment answer = Link(first, Line(lele, "Nobody."));
-		Link(first, Line(lele, "A friend."));
-		Link(first, Line(lele, "Your boss."));
-		Hub second = Link(answer, World.Asset<Hub>());
-		Link(second, Line(lele, "Really."));
-		Link(second, Line(lele, "Forget it."));
+		Dialogue dialogue = World.Asset<Dialogue>("Single then choice");
+		Hub hub = Link(Link(Link(dialogue, Line(bruno, "Who sent you?")), Line(lele, "Me.")), World.Asset<Hub>());
+		Link(hub, Line(lele, "Really."));
+		Link(hub, Line(lele, "Forget it."));
 		Talk talk = Conversation(lele, Table(50, false));
 		talk.manager.Init(dialogue);
 		StandInHost.Frames(15);
-		Tap();
-		Tap();
-		Click(talk.answers.GetComponentsInChildren<DialogueOption>()[0].button);
-		StandInHost.Frames(60);
-		for (int i = 0; i < 4 && talk.answers.GetComponentsInChildren<DialogueOption>().Length != 2; i++)
+		for (int i = 0; i < 8 && talk.answers.GetComponentsInChildren<DialogueOption>().Length != 2; i++)
 			Tap();
 		Assert.Equal(2, talk.answers.GetComponentsInChildren<DialogueOption>().Length);
 		Assert.Equal(2 * 120f, ((RectTransform)talk.answers).sizeDelta.y);

@@ -541,7 +541,7 @@ public class LootSharingTests : IDisposable
 		StandInHost.Frame();
 	}
 
-	// The sharing screen opens on the saved inventories (the active one is Aureliano); his ring given to Lele makes a fair split that Done saves and reports to the FSM.
+	// The sharing screen opens on the saved inventories and the characters' icons (the active one is Aureliano); his ring given to Lele makes a fair split that Done saves and reports to the FSM.
 	[Fact]
 	public void FairShareIsSavedAndFinishesTheMeeting()
 	{
@@ -552,7 +552,12 @@ public class LootSharingTests : IDisposable
 		Saved(SelectableCharacter.Lele).Add(watch);
 		Saved(SelectableCharacter.Spadino).Add(Inv.Item<Item>("coin", 20));
 		CharacterSettings.Instance.meetingPhrases.Add(new CharacterSettings.MeetingPhrase { character = SelectableCharacter.Lele, satisfied = true, hasMoreThanOtherAlly = true, phrase = "Fair enough" });
+		GameDataSettings settings = GameDataSettings.Instance;
+		foreach (Person person in new[] { settings.lele, settings.aureliano, settings.spadino })
+			person.icon = new Sprite { name = person.name + " icon" };
 		Open();
+		Assert.Equal(new[] { "Aureliano icon", "Lele icon", "Spadino icon" }, new[] { share.activeCharacterInventoryUI, share.firstOtherCharacterInventoryUI, share.secondOtherCharacterInventoryUI }
+			.Select(ui => ((IconInventoryUI)ui).image.sprite.name));
 		Assert.Single(Slots(share.activeCharacterInventoryUI));
 		Assert.False(share.tradeButton.interactable);
 
