@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json.Nodes;
 using UnityEngine;
 
 public class StoredGameDataManager : MonoBehaviour
@@ -115,31 +114,24 @@ public class StoredGameDataManager : MonoBehaviour
 
 	public void Save()
 	{
-		JsonArray characters = new JsonArray();
-		foreach (CharacterData data in storedGameData.currentLevelStatus.charactersData)
+		LevelStatus status = storedGameData.currentLevelStatus;
+		SavedGame saved = new SavedGame
 		{
-			JsonArray items = new JsonArray();
-			foreach (Item item in data.inventory.items)
-				items.Add(item.name);
-			characters.Add(new JsonObject { ["health"] = data.health, ["items"] = items });
-		}
+			currentLevelIndex = storedGameData.currentLevelIndex,
+			unlockedLevels = storedGameData.unlockedLevels,
+			levelCompleted = storedGameData.levelCompleted,
+			selectableCharacters = status.selectableCharacters,
+			charactersData = Array.ConvertAll(status.charactersData, data => new SavedCharacter { health = data.health, items = data.inventory.items.ConvertAll(item => item.name) })
+		};
 
 		ARItem hidden = storedGameData.hiddenItem;
-		JsonObject json = new JsonObject
+		if (hidden != null)
 		{
-			["currentLevelIndex"] = storedGameData.currentLevelIndex,
-			["unlockedLevels"] = storedGameData.unlockedLevels,
-			["levelCompleted"] = storedGameData.levelCompleted,
-			["selectableCharacters"] = (int)storedGameData.currentLevelStatus.selectableCharacters,
-			["charactersData"] = characters,
-			["hiddenItem"] = hidden == null ? null : new JsonObject
-			{
-				["itemName"] = hidden.itemName,
-				["count"] = hidden.count,
-				["positionOnTable"] = new JsonArray(hidden.positionOnTable.x, hidden.positionOnTable.y, hidden.positionOnTable.z)
-			}
-		};
-		File.WriteAllText(SavePath, json.ToJsonString());
+			saved.hiddenItemName = hidden.itemName;
+			saved.hiddenItemCount = hidden.count;
+			saved.hiddenItemPosition = hidden.positionOnTable;
+		}
+		File.WriteAllText(SavePath, JsonUtility.ToJson(saved));
 	}
 
 	void Load()
@@ -151,31 +143,29 @@ public class StoredGameDataManager : MonoBehaviour
 			return;
 		}
 
-		JsonNode json = JsonNode.Parse(File.ReadAllText(SavePath));
-		storedGameData.currentLevelIndex = (int)json["currentLevelIndex"];
-		storedGameData.unlockedLevels = (int)json["unlockedLevels"];
-		storedGameData.levelCompleted = (bool)json["levelCompleted"];
+		SavedGame saved = JsonUtility.FromJson<SavedGame>(File.ReadAllText(SavePath));
+		storedGameData.currentLevelIndex = saved.currentLevelIndex;
+		storedGameData.unlockedLevels = saved.unlockedLevels;
+		storedGameData.levelCompleted = saved.levelCompleted;
 
 		LevelStatus status = storedGameData.currentLevelStatus;
-		status.selectableCharacters = (SelectableCharacter)(int)json["selectableCharacters"];
-		JsonArray characters = json["charactersData"].AsArray();
-		status.charactersData = new CharacterData[characters.Count];
-		for (int i = 0; i < characters.Count; i++)
+		status.selectableCharacters = saved.selectableCharacters;
+		status.charactersData = new CharacterData[saved.charactersData.Length];
+		for (int i = 0; i < saved.charactersData.Length; i++)
 		{
-			status.charactersData[i] = new CharacterData { health = (int)characters[i]["health"] };
-			foreach (JsonNode itemName in characters[i]["items"].AsArray())
-				status.charactersData[i].inventory.items.Add(AllItemsList.Instance.items.Find(item => item.name == (string)itemName));
+			status.charactersData[i] = new CharacterData { health = saved.charactersData[i].health };
+			foreach (string itemName in saved.charactersData[i].items)
+				status.charactersData[i].inventory.items.Add(AllItemsList.Instance.items.Find(item => item.name == itemName));
 		}
 
-		JsonNode hidden = json["hiddenItem"];
-		if (hidden != null)
+		// The engine writes no hidden item as one with an empty name.
+		if (!string.IsNullOrEmpty(saved.hiddenItemName))
 		{
-			JsonArray position = hidden["positionOnTable"].AsArray();
 			storedGameData.hiddenItem = new ARItem
 			{
-				itemName = (string)hidden["itemName"],
-				count = (int)hidden["count"],
-				positionOnTable = new Vector3((float)position[0], (float)position[1], (float)position[2])
+				itemName = saved.hiddenItemName,
+				count = saved.hiddenItemCount,
+				positionOnTable = saved.hiddenItemPosition
 			};
 		}
 	}
@@ -187,5 +177,26 @@ public class StoredGameDataManager : MonoBehaviour
 		for (int i = 0; i < copy.charactersData.Length; i++)
 			copy.charactersData[i] = new CharacterData { health = status.charactersData[i].health, inventory = new Inventory(status.charactersData[i].inventory) };
 		return copy;
+	}
+
+	// What the file holds, in plain fields for the engine's JsonUtility; items go by name.
+	[Serializable]
+	class SavedGame
+	{
+		public int currentLevelIndex;
+		public int unlockedLevels;
+		public bool levelCompleted;
+		public SelectableCharacter selectableCharacters;
+		public SavedCharacter[] charactersData;
+		public string hiddenItemName;
+		public int hiddenItemCount;
+		public Vector3 hiddenItemPosition;
+	}
+
+	[Serializable]
+	class SavedCharacter
+	{
+		public int health;
+		public List<string> items;
 	}
 }
