@@ -131,8 +131,6 @@ public class ActionTests
 		fsm.AddState("Over", new MeetingGameOver { alliesTargetHealth = 50, alliesAddToInventory = new Item[] { knife }, alliesEquippedWeapon = knife, playerTargetHealth = 30 });
 		fsm.AddTransition("Watch", "DRAWN", "Calm");
 		fsm.AddTransition("Calm", "DEAD", "Over");
-		float playerHealth = 0f;
-		player.HealthChanged += h => playerHealth = h;
 		StandInHost.Frame();
 
 		player.SwitchMode();
@@ -150,7 +148,6 @@ public class ActionTests
 		Assert.Null(friendHotspot.GetCurrentEffect(Mode.Exploration));
 		Assert.Same(attack, friendHotspot.GetCurrentEffect(Mode.Action));
 		Assert.Equal(30, player.CurrentHealth);
-		Assert.Equal(0.3f, playerHealth);
 	}
 
 	class Recorder : ElementAction

@@ -44,7 +44,7 @@ namespace HutongGames.PlayMaker.Actions
                     }
                 }
 
-                player.CurrentHealth = playerTargetHealth;
+                player.currentHealth = playerTargetHealth;
             }
             Finish();
         }
