@@ -1,8 +1,7 @@
 /*
  * The player's brain. It thinks every frame (Character.Update skips the think timer for it): a
  * click or tap that is not on the UI, while the EventSystem is enabled, becomes either the
- * activation of the Hotspot under the pointer or a move to the clicked ground. Callers test for
- * it with GetType() == typeof(Player), so it is sealed.
+ * activation of the Hotspot under the pointer or a move to the clicked ground.
  */
 using System;
 using UnityEngine;
@@ -10,7 +9,7 @@ using UnityEngine.AI;
 using UnityEngine.EventSystems;
 
 [CreateAssetMenu(fileName = "player", menuName = "Brain/Player")]
-public sealed class Player : Brain
+public class Player : Brain
 {
 	[NonSerialized]
 	public float lastClickTime;

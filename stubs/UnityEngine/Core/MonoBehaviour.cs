@@ -37,24 +37,9 @@ namespace UnityEngine
 			StandInHost.StopCoroutines(this, routine);
 		}
 
-		public void StopAllCoroutines()
-		{
-			StandInHost.StopCoroutines(this, null);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			StandInHost.invokes.Add(new StandInHost.Invocation { target = this, method = methodName, at = Time.time + time });
-		}
-
-		public void CancelInvoke()
-		{
-			StandInHost.invokes.RemoveAll(i => i.target == this);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			StandInHost.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 		}
 	}
 }

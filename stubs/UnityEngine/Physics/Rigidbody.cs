@@ -7,12 +7,8 @@ namespace UnityEngine
 		public bool isKinematic;
 		public Vector3 velocity;
 
-		// Stand-in host read: the sum of the forces added so far.
-		public Vector3 addedForce { get; private set; }
-
 		public void AddForce(Vector3 force)
 		{
-			addedForce += force;
 		}
 	}
 }

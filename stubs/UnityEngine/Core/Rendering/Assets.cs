@@ -49,10 +49,6 @@ namespace UnityEngine
 	{
 	}
 
-	public class Texture2D : Texture
-	{
-	}
-
 	public class RenderTexture : Texture
 	{
 	}
