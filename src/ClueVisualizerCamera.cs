@@ -51,7 +51,7 @@ public class ClueVisualizerCamera : MonoBehaviour
         backButton.onClick.RemoveAllListeners();
     }
 
-    public void Activate(GameObject objectToSpawn, Character character = null, bool inventory = false)
+    public void Activate(GameObject objectToSpawn, Character character = null, bool inventory = false, Item clueItem = null)
     {
         FXManager.Instance.Play(null, "Examine");
 
@@ -66,6 +66,9 @@ public class ClueVisualizerCamera : MonoBehaviour
         clueObjectScript.maxRotationSpeed = clueVisualizerVariables.maxRotationSpeed;
         clueObjectScript.inertia = clueVisualizerVariables.inertia;
         clueObjectScript.ignoredMovement = clueVisualizerVariables.ignoredMovement;
+        //Every part that can be picked up gives the examined clue
+        foreach (ClueObject part in clueObject.GetComponentsInChildren<ClueObject>(true))
+            part.clueItem = clueItem;
 
 
         clueObject.transform.parent = this.transform;

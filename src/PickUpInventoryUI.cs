@@ -85,7 +85,7 @@ public class PickUpInventoryUI : CharacterInventoryUI
 			{
 				Instantiate(Settings.Instance.clueVisualizerCameraPrefab);
 			}
-			ClueVisualizerCamera.clueVisualizerCamera.Activate(objectToShow, this.character, false);
+			ClueVisualizerCamera.clueVisualizerCamera.Activate(objectToShow, this.character, false, this.character.inventory.GetUniqueItems<Clue>()[0]);
 		}
 	}
 }

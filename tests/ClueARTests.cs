@@ -119,7 +119,8 @@ public class ClueTests : StagedTests
 
 	public ClueTests()
 	{
-		Stage.UI(new NamedState("Level"));
+		World.CharacterLevel();
+		UIManager.instance.gameObject.AddComponent<Canvas>();
 		UIManager.mainCamera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		UIManager.mainCamera.transform.position = new Vector3(0f, 1f, -10f);
 		GameObject root = Stage.Prefab("ClueVisualizerCamera");
@@ -140,10 +141,11 @@ public class ClueTests : StagedTests
 		clueCamera = visualizer.GetComponent<Camera>();
 	}
 
+	// Looting a body: the loot panel's Examine shows the clue's model, and Pick Up swaps the player's clue for the one examined.
 	[Fact]
-	public void ExaminedClueTurnsUnderTheFingerAndPickUpSwapsThePlayersClue()
+	public void ExaminedLootedClueTurnsUnderTheFingerAndPickUpSwapsThePlayersClue()
 	{
-		Clue old = World.Asset<Clue>("letter"), found = World.Asset<Clue>("photo");
+		Clue old = World.Asset<Clue>("letter"), found = World.Asset<Clue>("photo"), note = World.Asset<Clue>("note");
 		Character player = World.Player(Vector3.zero);
 		player.inventory.Add(old);
 		Character body = World.Character("Body", World.Asset<Civilian>(), new Vector3(5f, 0f, 0f));
@@ -155,11 +157,17 @@ public class ClueTests : StagedTests
 		settings.inertia = 0.5f;
 		GameObject photo = Stage.Prefab("Photo");
 		photo.AddComponent<BasicClueObject>().planeToBeObserved = Stage.Child(photo, "Front").transform;
-		photo.GetComponent<ClueObject>().clueItem = found;
+		found.object3DView = photo;
+		PickUpInventoryUI loot = Inv.Level();
+		PlayMakerFSM fsm = body.gameObject.AddComponent<PlayMakerFSM>();
+		fsm.AddState("Loot", new ShowLootableInventory());
+		fsm.AddState("Empty");
+		fsm.AddTransition("Loot", "NO INVENTORY", "Empty");
+		StandInHost.Frame();
 		bool finished = false;
 		visualizer.ExaminationFinished += () => finished = true;
 
-		visualizer.Activate(photo, body);
+		Inv.Click(loot.examine);
 		Transform shown = visualizer.clueObject.transform;
 		Assert.Equal(new Vector3(0f, 1f, -8f), shown.position);
 		Assert.True(clueCamera.enabled && visualizer.pickUpButton.gameObject.activeSelf && !visualizer.backButton.gameObject.activeSelf);
@@ -180,8 +188,17 @@ public class ClueTests : StagedTests
 		StandInHost.Frame();
 		Assert.Equal(new Item[] { found }, player.inventory.items);
 		Assert.Empty(body.inventory.items);
+		Assert.Equal("Empty", fsm.ActiveStateName);
 		Assert.True(finished && !shown && !clueCamera.enabled && UIManager.instance.GetComponent<Canvas>().enabled);
 		Assert.Equal(1f, Time.timeScale);
+
+		// A clue with no model of its own shows the shared default view, and gives that clue.
+		GameDataSettings.Instance.defaultClueObject = photo;
+		body.inventory.Add(note);
+		player.Loot(body);
+		Inv.Click(loot.examine);
+		visualizer.pickUpButton.OnPointerClick(null);
+		Assert.Equal(new Item[] { note }, player.inventory.items);
 	}
 
 	[Fact]

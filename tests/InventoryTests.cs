@@ -138,6 +138,7 @@ static class Inv
 		loot.slot = Slot<PickUpItemSlot>();
 		loot.pickup = Add<Button>("PickUp", hud.transform);
 		loot.equip = Add<Button>("Equip", hud.transform);
+		loot.examine = Add<Button>("Examine", hud.transform);
 		manager.level = hud;
 		manager.quickInventoryPrefab = QuickBar(Prefab("Holder").transform).gameObject;
 		manager.quickInventoryPrefab.SetActive(true);
