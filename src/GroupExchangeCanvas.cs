@@ -203,7 +203,8 @@ public class GroupExchangeCanvas : InventoryCanvasManager
             }
             item.count = 0;
 
-            // Kept out of the grid: until the end of the frame UpdateList would list the emptied slot again.
+            // Out of every grid until destroyed at the end of the frame: no list counts it, no copy stacks onto it.
+            item.transform.SetParent(null);
             Destroy(item.gameObject);
         }else{
             item.transform.SetParent(grid);

@@ -591,13 +591,15 @@ public class LootSharingTests : IDisposable
 	}
 
 	// The sharing tutorial lifts auto-share over the highlighter and pauses; auto-share deals every item out one by one, dearest first, in turns (second ally, first ally, active one), and ends the tutorial.
+	// Aureliano and Spadino both hold a watch: Spadino's joins the table's stack, and the watch dealt back to him that same frame stays.
 	[Fact]
 	public void AutoShareDealsTheItemsByValueInTurns()
 	{
 		Item ring = Inv.Item<Item>("ring", 30), coin = Inv.Item<Item>("coin", 20), watch = Inv.Item<Item>("watch", 10);
-		foreach (Item item in new[] { watch, ring, watch })
-			Saved(SelectableCharacter.Aureliano).Add(item);
+		Saved(SelectableCharacter.Aureliano).Add(watch);
+		Saved(SelectableCharacter.Aureliano).Add(ring);
 		Saved(SelectableCharacter.Lele).Add(coin);
+		Saved(SelectableCharacter.Spadino).Add(watch);
 		UIManager.instance.tutorialHighlighter = new GameObject("Highlighter");
 		GameObject tutorial = Inv.Node("Tutorial", UIManager.instance.transform);
 		tutorial.SetActive(false);
