@@ -703,6 +703,9 @@ public class Character : MonoBehaviour {
 	/// <param name="target">The Target character that would be hitted</param>
 	/// <param name="damage">The damage to apply</param>
 	private void Hit(Target target, int damage, float pushback = 0f, bool knockout = false, int damageRangeIndex = 0 ,bool stun = false, Weapon weapon = null, bool isLeft = false){
+		if(DebugSettings.Instance.killMode && brain is Player){	//Kill mode: the player's hit takes the target's whole health
+			damage = target.character.CurrentHealth;
+		}
 		if(DebugSettings.Instance.combatDebugLogs){
 			Debug.Log("COMB: Success! Hitting for " + (damage));
 		}

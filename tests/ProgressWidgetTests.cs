@@ -301,6 +301,18 @@ public class DebugToolTests : StagedTests
 		Assert.Equal(int.MaxValue, player.CurrentHealth);
 		Assert.True(settings.killMode && kill.text == "Disable Kill Mode" && fast.text == "Normal Time");
 		Assert.Equal(3f, Time.timeScale);
+
+		// In kill mode the player's hit kills at once; an NPC's hit does its usual damage.
+		UnityEngine.Random.InitState(6);
+		CombatSettings.Instance.damageRanges.Add(new DamageRange { range = new Range { range = new Vector2(0f, 100f) } });
+		Character guard = World.Character("Guard", World.Asset<Npc>(), new Vector3(3.5f, 0f, 5f));
+		StandInHost.Frame();
+		guard.Attack(player, true, 10);
+		guard.CallHitEvent();
+		Assert.Equal(int.MaxValue - 10, player.CurrentHealth);
+		player.Attack(guard, true, 10, 90);
+		player.CallHitEvent();
+		Assert.Equal(0, guard.CurrentHealth);
 		GameManager.SetGamePause(true);
 		StandInHost.Frame();
 		Assert.Equal(0f, Time.timeScale);
