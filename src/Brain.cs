@@ -160,7 +160,7 @@ public abstract class Brain : ScriptableObject
     {
         if (character.canAttack)
         {
-            if(character.Person.willAskForMercy == 0 || ((character.Person.willAskForMercy * 100) / character.Person.maxHealth) <= character.CurrentHealth)
+            if(character.Person.willAskForMercy == 0 || ((character.Person.willAskForMercy * character.Person.maxHealth) / 100) <= character.CurrentHealth)
             {
                 character.Attack(target, false, -1, 100);
             }

@@ -117,14 +117,15 @@ public class CombatTests
 		Assert.False(npc.IsStunned || npc.IsKnockedout);
 	}
 
-	// Below willAskForMercy percent of its health the NPC begs; then it flees when left far away, or fights again
-	// when the player looks away or goes back to exploring.
+	// Below willAskForMercy percent of its health (here of 200) the NPC begs, and does not counter a missed blow; then it
+	// flees when left far away, or fights again when the player looks away or goes back to exploring.
 	[Theory]
 	[InlineData("flee")]
 	[InlineData("backstab")]
 	[InlineData("exploration")]
 	public void NpcAskingForMercyFleesOrStrikesBack(string way)
 	{
+		npc.person.maxHealth = npc.CurrentHealth = 200;
 		npc.person.willAskForMercy = 50;
 		npc.person.fistDamage = 0;
 		npc.person.willFlee = way == "flee";
@@ -132,13 +133,16 @@ public class CombatTests
 		npc.person.willExplorationAttack = way == "exploration";
 		CombatSettings.Instance.secondsToFlee = CombatSettings.Instance.secondsToBackstab = CombatSettings.Instance.secondsToExplorationAttack = 1f;
 		CombatSettings.Instance.distanceToFlee = 3f;
-		player.person.fistDamage = 60;
+		player.person.fistDamage = 120;
 		player.SwitchMode();
 		StandInHost.Frames(2);
 		player.Attack(npc, true, 10, 90);
 		player.CallHitEvent();
 		Assert.True(npc.IsAskingForMercy);
 		Assert.True(npc.animator.GetBool(Character.isMercyHash));
+		player.Attack(npc, true, 80, 50);
+		player.CallHitEvent();
+		Assert.Null(npc.attackedCharacter);
 
 		if (way == "exploration")
 			player.SwitchMode();
