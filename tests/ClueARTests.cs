@@ -159,10 +159,7 @@ public class ClueTests : StagedTests
 		photo.AddComponent<BasicClueObject>().planeToBeObserved = Stage.Child(photo, "Front").transform;
 		found.object3DView = photo;
 		PickUpInventoryUI loot = Inv.Level();
-		PlayMakerFSM fsm = body.gameObject.AddComponent<PlayMakerFSM>();
-		fsm.AddState("Loot", new ShowLootableInventory());
-		fsm.AddState("Empty");
-		fsm.AddTransition("Loot", "NO INVENTORY", "Empty");
+		PlayMakerFSM fsm = Inv.LootFsm(body);
 		StandInHost.Frame();
 		bool finished = false;
 		visualizer.ExaminationFinished += () => finished = true;

@@ -243,6 +243,16 @@ static class Inv
 	}
 
 	public static string State => UIManager.instance.stateMachine.currentState.GetName();
+
+	// A body's FSM, running ShowLootableInventory until it hears NO INVENTORY.
+	public static PlayMakerFSM LootFsm(Character body)
+	{
+		PlayMakerFSM fsm = body.gameObject.AddComponent<PlayMakerFSM>();
+		fsm.AddState("Loot", new ShowLootableInventory());
+		fsm.AddState("Empty");
+		fsm.AddTransition("Loot", "NO INVENTORY", "Empty");
+		return fsm;
+	}
 }
 
 public class InventoryTests : IDisposable
@@ -407,10 +417,7 @@ public class InventoryTests : IDisposable
 		Clue note = Inv.Item<Clue>("note");
 		Inv.Give(guard, note, knife);
 		PickUpInventoryUI loot = Inv.Level();
-		PlayMakerFSM fsm = guard.gameObject.AddComponent<PlayMakerFSM>();
-		fsm.AddState("Loot", new ShowLootableInventory());
-		fsm.AddState("Empty");
-		fsm.AddTransition("Loot", "NO INVENTORY", "Empty");
+		PlayMakerFSM fsm = Inv.LootFsm(guard);
 		StandInHost.Frame();
 		Assert.Equal(2, Inv.Slots(loot.itemGrid).Length);
 		Assert.True(UIManager.instance.pickUpPanelShown);
