@@ -530,13 +530,15 @@ public class DialogueTests
 		PlayMakerFSM fsm = new GameObject("Tutorial FSM").AddComponent<PlayMakerFSM>();
 		fsm.AddState("Show", new ActivateShareTutorial { messageData = share }, new ModeButtonSetEnable { enabled = false }, new ShowMessage { messageData = tip });
 		fsm.AddState("Hide", new HideMessage());
+		fsm.AddState("Hidden");
 		fsm.AddTransition("Show", "FINISHED", "Hide");
+		fsm.AddTransition("Hide", "FINISHED", "Hidden");
 		StandInHost.Frame();
 		Assert.True(ui.tutorialSharingScreen.activeSelf);
 		Assert.Equal("Share the loot", ui.tutorialSharingText.text);
 		Assert.False(mode.enabled);
 		Assert.Equal("Tip", hud.tutorialPanel.messageText.text);
-		Assert.Equal("Hide", fsm.ActiveStateName);
+		Assert.Equal("Hidden", fsm.ActiveStateName);
 		Assert.False(hud.tutorialPanel.panel.activeSelf);
 		Assert.False(CharacterInventoryUI.panelEnabled);
 		Assert.Empty(StandInHost.Exceptions);

@@ -44,6 +44,8 @@ namespace HutongGames.PlayMaker.Actions
 
             characterInventoryUi.tutorialPanel.DisableMessageCanvas();
             characterInventoryUi.messagePanel.DisableMessageCanvas();
+
+            Finish();
         }
     }
 
