@@ -434,6 +434,14 @@ public class DialogueTests
 		Assert.Equal("Run", fsm.ActiveStateName);
 		StandInHost.Frames(30);
 		Assert.Equal("Done", fsm.ActiveStateName);
+
+		// Asked again, the choice sends its event again.
+		fsm.AddTransition("Done", "AGAIN", "Run");
+		fsm.SendEvent("AGAIN");
+		StandInHost.Frame();
+		Click(choices.GetComponentsInChildren<ChoiceButton>()[1].GetComponent<Button>());
+		StandInHost.Frames(30);
+		Assert.Equal("Done", fsm.ActiveStateName);
 		Assert.Empty(StandInHost.Exceptions);
 	}
 

@@ -32,6 +32,7 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnEnter()
         {
+            coroutine = null;
             dialogueUIManager = Fsm.GetOwnerDefaultTarget(gameObject).GetComponent<DialogueUIManager>();
             dialogueUIManager.SpawnChoices(texts.stringValues);
         }
