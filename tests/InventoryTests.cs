@@ -430,6 +430,26 @@ public class InventoryTests : IDisposable
 		Assert.Same(knife, UIManager.instance.GetComponentInChildren<CharacterQuickInventoryUI>().knifeItemSlot.item);
 		Assert.False(UIManager.instance.pickUpPanelShown);
 	}
+
+	// A body, then a chest looted in turn: closing the chest is judged on the chest's things, not again on the emptied body's.
+	[Fact]
+	public void LootLeftBehindInTheNextLootStateIsHeard()
+	{
+		Character body = World.Character("Body", World.Asset<Civilian>(), new Vector3(3f, 0f, 0f));
+		Character chest = World.Character("Chest", World.Asset<Civilian>(), new Vector3(-3f, 0f, 0f));
+		Inv.Give(chest, Inv.Item<Item>("ring"));
+		PlayMakerFSM fsm = Inv.LootFsm(body);
+		fsm.AddState("Chest", new ShowLootableInventory { inventoryHolder = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = chest.gameObject } });
+		fsm.AddState("Left");
+		fsm.AddTransition("Loot", "NO INVENTORY", "Chest");
+		fsm.AddTransition("Chest", "NO INVENTORY", "Empty");
+		fsm.AddTransition("Chest", "YES INVENTORY", "Left");
+		StandInHost.Frame();
+		player.StopLoot();
+		Assert.Equal("Chest", fsm.ActiveStateName);
+		player.StopLoot();
+		Assert.Equal("Left", fsm.ActiveStateName);
+	}
 }
 
 public class TradingTests : IDisposable

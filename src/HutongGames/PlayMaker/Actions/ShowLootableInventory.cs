@@ -19,6 +19,7 @@ namespace HutongGames.PlayMaker.Actions
         }
 
         private Character character;
+        private Character player;
 
         public override void Reset()
         {
@@ -29,7 +30,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             character = Fsm.GetOwnerDefaultTarget(inventoryHolder).GetComponent<Character>();
 
-            Character player = Character.GetPlayer();
+            player = Character.GetPlayer();
             if (player != null)
             {
                 player.Loot(character);
@@ -52,6 +53,13 @@ namespace HutongGames.PlayMaker.Actions
                 Fsm.Event("NO INVENTORY");
             }
             Finish();
+        }
+
+        public override void OnExit()
+        {
+            if (player != null)
+                player.StopLooting -= CheckInventory;
+            CharacterInventoryUI.PanelAnimationFinished -= CheckInventory;
         }
     }
 }
