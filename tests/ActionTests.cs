@@ -150,6 +150,27 @@ public class ActionTests
 		Assert.Equal(30, player.CurrentHealth);
 	}
 
+	// The FSM waits for the player to draw, then for the guard: the player drawing again does not stand for the guard.
+	[Fact]
+	public void ModeWaitOfALeftStateSendsNothing()
+	{
+		Character player = World.Player(Vector3.zero);
+		Character guard = World.Character("Guard", World.Asset<Npc>(), new Vector3(4f, 0f, 0f));
+		PlayMakerFSM fsm = new GameObject("Director").AddComponent<PlayMakerFSM>();
+		fsm.AddState("Player", new WaitForModeChanged { actionEvent = new FsmEvent("NEXT") });
+		fsm.AddState("Guard", new WaitForModeChanged { character = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = guard.gameObject }, actionEvent = new FsmEvent("NEXT") });
+		fsm.AddState("Done");
+		fsm.AddTransition("Player", "NEXT", "Guard");
+		fsm.AddTransition("Guard", "NEXT", "Done");
+		StandInHost.Frame();
+		player.SwitchMode();
+		player.SwitchMode();
+		player.SwitchMode();
+		Assert.Equal("Guard", fsm.ActiveStateName);
+		guard.SwitchMode();
+		Assert.Equal("Done", fsm.ActiveStateName);
+	}
+
 	class Recorder : ElementAction
 	{
 		public readonly List<GameObject> targets = new List<GameObject>();

@@ -46,5 +46,10 @@ namespace HutongGames.PlayMaker.Actions
 				Fsm.Event(explorationEvent);
 			}
 		}
+
+		public override void OnExit()
+		{
+			eventCharacter.ModeChanged -= ModeChanged;
+		}
 	}
 }
