@@ -44,6 +44,25 @@ public class HotspotTests
 		Assert.Same(again, lever.CurrentExplorationModeEffect);
 	}
 
+	// Skipped on the way, the lever's use no longer ends the state that follows.
+	[Fact]
+	public void TryToActivateLeftEarlySendsNothingLater()
+	{
+		Character player = World.Player(Vector3.zero);
+		Hotspot lever = World.Hotspot("Lever", new Vector3(3f, 0f, 0f), null, new[] { World.Effect("pull_lever", 1f, new FinishHotspotAction()) }, new Effect[0]);
+		PlayMakerFSM director = new GameObject("Director").AddComponent<PlayMakerFSM>();
+		director.AddState("Go", new HotspotTryToActivate { character = player, hotspot = lever, finishEvent = new FsmEvent("NEXT") });
+		director.AddState("Draw", new WaitForModeChanged { actionEvent = new FsmEvent("NEXT") });
+		director.AddState("Done");
+		director.AddTransition("Go", "SKIP", "Draw");
+		director.AddTransition("Draw", "NEXT", "Done");
+		StandInHost.Frame();
+		director.SendEvent("SKIP");
+		StandInHost.Frames(100);
+		Assert.Null(player.storedHotspot);
+		Assert.Equal("Draw", director.ActiveStateName);
+	}
+
 	[Fact]
 	public void CoverSideIsReservedForItsHolderUntilHeMovesOff()
 	{

@@ -44,6 +44,12 @@ namespace HutongGames.PlayMaker.Actions
             Fsm.Event(finishEvent);
             Finish();
         }
+
+        public override void OnExit()
+        {
+            hotspot.Finished -= OnHotspotFinished;
+            character.ModeChanged -= OnModeChanged;
+        }
         public override string ErrorCheck()
         {
             string error = string.Empty;
