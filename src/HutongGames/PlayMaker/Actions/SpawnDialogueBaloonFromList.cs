@@ -41,5 +41,11 @@ namespace HutongGames.PlayMaker.Actions
             Fsm.Event(finishEvent);
             Finish();
         }
+
+        public override void OnExit()
+        {
+            if (DialogueManager.Instance)
+                DialogueManager.Instance.WorldBalloonFinished -= FinishFunction;
+        }
     }
 }

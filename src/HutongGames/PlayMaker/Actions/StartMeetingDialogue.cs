@@ -32,5 +32,10 @@ namespace HutongGames.PlayMaker.Actions
             Fsm.Event(dialogueFinished);
             Finish();
         }
+
+        public override void OnExit()
+        {
+            DialogueManager.DialogueFinished -= DialogueFinished;
+        }
     }
 }
