@@ -196,7 +196,7 @@ public abstract class Brain : ScriptableObject
                 character.timeForFlee += Time.deltaTime;
             else
                 character.timeForFlee = 0f;
-            if (!character.targets[0].character.targets.Find(x => (Character)x == character).inSight)
+            if (character.targets[0].character.targets.Find(x => (Character)x == character)?.inSight != true)
                 character.timeForBackstab += Time.deltaTime;
             else
                 character.timeForBackstab = 0f;

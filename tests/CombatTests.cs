@@ -155,4 +155,25 @@ public class CombatTests
 			Assert.False(npc.IsAskingForMercy);
 		Assert.Empty(StandInHost.Exceptions);
 	}
+
+	// The NPC first saw the player's friend, whose back is turned and who never marked it: begging, it counts as unseen and backstabs.
+	[Fact]
+	public void NpcBeggingATargetThatNeverMarkedItBackstabs()
+	{
+		Character friend = World.Character("Friend", World.Asset<Civilian>(), new Vector3(3f, 0f, 0f), World.Faction("ally"));
+		npc.SetRotation(friend.transform.position);
+		StandInHost.Frame();
+		friend.SetRotation(new Vector3(9f, 0f, 0f));
+		npc.person.willAskForMercy = 95;
+		npc.person.willBackstab = true;
+		CombatSettings.Instance.secondsToBackstab = 1f;
+		StandInHost.Frames(2);
+		player.Attack(npc, true, 10, 90);
+		player.CallHitEvent();
+		Assert.True(npc.IsAskingForMercy);
+		Assert.Same(friend, npc.targets[0].character);
+		StandInHost.Frames(90);
+		Assert.Empty(StandInHost.Exceptions);
+		Assert.False(npc.IsAskingForMercy);
+	}
 }
