@@ -190,7 +190,7 @@ public abstract class Brain : ScriptableObject
         }
         else if (character.Person.willFlee && character.timeForFlee >= CombatSettings.Instance.secondsToFlee)
             Destroy(character.gameObject);
-        else if (character.targets[0] != null)
+        else if (character.targets.Count > 0)
         {
             if (CharacterSettings.Distance(character.transform.position, character.targets[0].character.transform.position) > CombatSettings.Instance.distanceToFlee)
                 character.timeForFlee += Time.deltaTime;

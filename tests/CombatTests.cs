@@ -176,4 +176,17 @@ public class CombatTests
 		Assert.Empty(StandInHost.Exceptions);
 		Assert.False(npc.IsAskingForMercy);
 	}
+
+	// Begging, the NPC whose only target is gone just waits.
+	[Fact]
+	public void NpcBeggingWithNoTargetLeftWaits()
+	{
+		npc.person.willAskForMercy = 95;
+		player.Attack(npc, true, 10, 90);
+		player.CallHitEvent();
+		Object.Destroy(player.gameObject);
+		StandInHost.Frames(5);
+		Assert.True(npc.IsAskingForMercy);
+		Assert.Empty(StandInHost.Exceptions);
+	}
 }
