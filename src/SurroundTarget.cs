@@ -29,7 +29,7 @@ public class SurroundTarget : ActionLeafNode
         if (targetsPositions.TryGetValue(character.GetHashCode(), out Vector3 targetPosition) && character.currentTarget != null && Vector3.Distance(targetPosition, character.currentTarget.character.transform.position) > .3f
             || !movementPositions.TryGetValue(character.gameObject.GetHashCode(), out Vector3 movementPosition))
         {
-            if (character.blockingCharacter != null && teammates.ContainsKey(character.blockingCharacter.GetHashCode()))
+            if (character.currentTarget == null || character.blockingCharacter != null && teammates.ContainsKey(character.blockingCharacter.GetHashCode()))
                 return Failure(character, out runningNode);
 
             if(!Physics.Raycast(character.currentTarget.character.transform.position + Vector3.up * 1f, (character.currentTarget.character.transform.position - character.transform.position), out RaycastHit raycastHit, CombatSettings.Instance.GetStopDistance(character, character.HeldWeapon)))

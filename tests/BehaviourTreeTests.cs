@@ -67,6 +67,15 @@ public class BehaviourTreeTests
 		Assert.Same(player, npc.attackedCharacter);
 	}
 
+	// With no target and no spot chosen yet, surrounding fails.
+	[Fact]
+	public void SurroundWithoutATargetFails()
+	{
+		TreeNpc("Flanker", 0f, Node<SurroundTarget>());
+		StandInHost.Frames(2);
+		Assert.Empty(StandInHost.Exceptions);
+	}
+
 	// A tree without AttackTarget anywhere is a civilian's: it never goes to Action mode and its tree runs anyway.
 	[Theory]
 	[InlineData(false)]
