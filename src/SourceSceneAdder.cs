@@ -22,7 +22,7 @@ public class SourceSceneAdder : MonoBehaviour
 
 	public IEnumerator WaitCompletedSourceUnloading()
 	{
-		yield return new WaitUntil(()=>unloadSourceScene.isDone);
+		yield return new WaitUntil(()=>unloadSourceScene == null || unloadSourceScene.isDone);
 
 		var sceneName = SceneManager.GetActiveScene().name;
 		AsyncOperation loadingSource = null;

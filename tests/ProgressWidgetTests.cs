@@ -184,10 +184,12 @@ public class ProgressTests : StagedTests
 
 public class SceneTests : StagedTests
 {
-	[Fact]
-	public void ResettingTheLevelReloadsItsScenesBehindTheLoadingScreen()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ResettingTheLevelReloadsItsScenesBehindTheLoadingScreen(bool withSource)
 	{
-		Application.scenesInBuild.AddRange(new[] { "Level1", "Level1 source" });
+		Application.scenesInBuild.AddRange(withSource ? new[] { "Level1", "Level1 source" } : new[] { "Level1" });
 		int builds = 0;
 		StandInHost.SceneLoaded = scene =>
 		{
@@ -198,7 +200,8 @@ public class SceneTests : StagedTests
 			new GameObject("Source scene adder").AddComponent<SourceSceneAdder>();
 		};
 		SceneManager.LoadSceneAsync("Level1");
-		SceneManager.LoadSceneAsync("Level1 source", LoadSceneMode.Additive);
+		if (withSource)
+			SceneManager.LoadSceneAsync("Level1 source", LoadSceneMode.Additive);
 		StandInHost.Frames(2);
 		GameObject door = Stage.Find("Door");
 		UILoading loading = new UILoading { loadingPanel = new GameObject("Loading panel") };
@@ -217,7 +220,7 @@ public class SceneTests : StagedTests
 		Assert.Equal(1f, loading.filler.fillAmount);
 		Assert.Equal((2, "Level1"), (builds, SceneManager.GetActiveScene().name));
 		Assert.True(!door && Stage.Find("Door"));
-		Assert.True(SceneManager.GetSceneByName("Level1 source").isLoaded);
+		Assert.Equal(withSource, SceneManager.GetSceneByName("Level1 source").isLoaded);
 	}
 
 	[Fact]

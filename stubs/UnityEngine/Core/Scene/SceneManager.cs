@@ -95,8 +95,11 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 
+		// As in Unity, a scene that is not loaded gives no operation (null).
 		public static AsyncOperation UnloadSceneAsync(string sceneName)
 		{
+			if (!loaded.Contains(sceneName))
+				return null;
 			AsyncOperation op = new AsyncOperation();
 			op.complete = () => Unload(sceneName);
 			pending.Add(op);
