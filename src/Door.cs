@@ -173,7 +173,7 @@ public class Door : MonoBehaviour
                 }
 
                 // Put the slam effect at the beginning of the list in Hotspot Door
-                if (doorSlamEffectIndex != 0)
+                if (doorSlamEffectIndex > 0)
                 {
                     // Moves slam to slot 0 and puts the old first effect where slam was: [attack,
                     // slam] becomes [slam, attack].

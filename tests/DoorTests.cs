@@ -133,5 +133,9 @@ public class DoorTests
 		Assert.Equal(180f, leaf.transform.eulerAngles.y, 2);
 		Assert.Equal(new[] { open, close }, leaf.explorationModeEffects);
 		Assert.Equal(new[] { slam, null }, leaf.actionModeEffects);
+
+		leaf.actionModeEffects = new Effect[0];
+		door.SetDoorStartingPosition(DoorStartingState.Close);
+		Assert.Empty(leaf.actionModeEffects);
 	}
 }
