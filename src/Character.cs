@@ -1224,13 +1224,16 @@ public class Character : MonoBehaviour {
 		// Recalculate Path
 		NavMeshPath path = new NavMeshPath();
 		bool success = NavMesh.CalculatePath(transform.position, destination, NavMesh.AllAreas, path);
+		Vector3[] corners = path.corners;
 
-		if (path.corners.Length > 0 && agent.destination != path.corners[path.corners.Length - 1])
+		if (corners.Length > 0 && agent.destination != corners[corners.Length - 1])
 		{
-			for (int i = 0; i < path.corners.Length; i++)
+			for (int i = 0; i < corners.Length; i++)
 			{
-				path.corners[i].z = Mathf.Ceil(path.corners[i].z) - brain.zOffset;
+				corners[i].z = Mathf.Ceil(corners[i].z) - brain.zOffset;
 			}
+			// The corners are a copy, so the path is recalculated to the shifted end
+			NavMesh.CalculatePath(transform.position, corners[corners.Length - 1], NavMesh.AllAreas, path);
 		}
 
 		agent.SetPath(path);

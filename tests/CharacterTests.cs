@@ -46,6 +46,17 @@ public class CharacterTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
+	// An NPC walks on its own depth lane: the path's depth is the destination's, rounded up, less the NPC offset.
+	[Fact]
+	public void MoveKeepsTheNpcOnItsDepthLane()
+	{
+		CharacterSettings.Instance.zLevelOffsetNPC = 0.5f;
+		Character npc = World.Character("Guard", World.Asset<Npc>(), Vector3.zero);
+		StandInHost.Frame();
+		npc.Move(new Vector3(4f, 0f, 0f), CharacterSettings.Instance.walkingSpeed);
+		Assert.Equal(new Vector3(4f, 0f, -0.5f), npc.agent.destination);
+	}
+
 	[Fact]
 	public void MoveTargetTakenByAnotherCharacterStopsOneStepShort()
 	{
