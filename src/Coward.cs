@@ -32,7 +32,7 @@ public class Coward : Npc
                         GridElement element = new GridElement { x = Mathf.Round(potentialCover.transform.position.x), y = Mathf.Floor(potentialCover.transform.position.y) };
                         foreach (KeyValuePair<int, GridElement> kvp in Character.occupiedPositions)
                         {
-                            if (kvp.Value == element && kvp.Key == character.GetHashCode())
+                            if (kvp.Value == element && kvp.Key != character.GetHashCode())
                             {
                                 valid = false;
                                 break;

@@ -22,7 +22,7 @@ public class PickCover : ActionLeafNode
                 GridElement gridElement = new GridElement() { x = hotspot.transform.position.x.RoundToPoint(CharacterSettings.Instance.characterStep), y = Mathf.Floor(hotspot.transform.position.y) };
                 foreach (KeyValuePair<int, GridElement> occupiedPosition in Character.occupiedPositions)
                 {
-                    if (occupiedPosition.Value == gridElement && occupiedPosition.Key == character.GetHashCode())
+                    if (occupiedPosition.Value == gridElement && occupiedPosition.Key != character.GetHashCode())
                     {
                         canTake = false;
                         break;

@@ -40,7 +40,7 @@ public class Soldier : Npc
                     GridElement element = new GridElement { x = Mathf.Round(potentialCover.transform.position.x), y = Mathf.Floor(potentialCover.transform.position.y) };
                     foreach(KeyValuePair<int, GridElement> kvp in Character.occupiedPositions)
                     {
-                        if (kvp.Value == element && kvp.Key == character.GetHashCode())
+                        if (kvp.Value == element && kvp.Key != character.GetHashCode())
                         {
                             valid = false;
                             break;

@@ -122,4 +122,24 @@ public class BehaviourTreeTests
 		Assert.True(npc.inventory.Count(pistol) < 5);
 		Assert.Empty(StandInHost.Exceptions);
 	}
+
+	// A cover spot another character stands on is not picked.
+	[Fact]
+	public void PickCoverPassesOverASpotAnotherCharacterStandsOn()
+	{
+		World.Cover(5f);
+		World.Player(new Vector3(9f, 0f, 0f));
+		World.Character("Teammate", World.Asset<Civilian>(), new Vector3(4f, 0f, 0f));
+		PickCover pick = Node<PickCover>();
+		pick.coverDistance = 10f;
+		Character npc = TreeNpc("Soldier", 0f, Node<Selector>(
+			Node<Sequence>(Node<HasStoredHotspot>(), Node<StandAndWait>()), Node<Sequence>(Node<HasTarget>(), pick), Node<AttackTarget>()));
+		npc.inventory.Add(World.Asset<Firearm>("pistol"));
+		CombatSettings.Instance.firearmStopDistance = 6f;
+		StandInHost.Frame();
+		npc.SwitchMode();
+		StandInHost.Frames(2);
+		Assert.Null(npc.storedHotspot);
+		Assert.Empty(StandInHost.Exceptions);
+	}
 }

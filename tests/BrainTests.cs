@@ -119,6 +119,30 @@ public class BrainTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
+	// The same, with another character on that side hotspot's grid cell (a lane deeper, out of the line of sight): the NPC passes it over.
+	[Theory]
+	[InlineData(false, 0f, 9f, 4f)]
+	[InlineData(true, 10f, 1f, 6f)]
+	public void SoldierAndCowardPassOverACoverSpotAnotherCharacterStandsOn(bool coward, float npcX, float playerX, float coverX)
+	{
+		World.Cover(5f);
+		Firearm pistol = World.Asset<Firearm>("pistol");
+		pistol.startingAmmo = 5;
+		World.Player(new Vector3(playerX, 0f, 0f));
+		World.Character("Other", World.Asset<Civilian>(), new Vector3(coverX, 0f, 1f));
+		Character npc = coward ? Fighter<Coward>("Coward", npcX) : Fighter<Soldier>("Soldier", npcX);
+		if (coward)
+			((Coward)npc.brain).coverDistance = 10f;
+		else
+			((Soldier)npc.brain).coverDistance = 10f;
+		npc.inventory.Add(pistol);
+		StandInHost.Frame();
+		npc.SwitchMode();
+		StandInHost.Frames(2);
+		Assert.Null(npc.storedHotspot);
+		Assert.Empty(StandInHost.Exceptions);
+	}
+
 	// A knife-wielding kamikaze whose teammate stands between it and the player runs past both to the player's far side.
 	[Fact]
 	public void KamikazeRunsThroughABlockingTeammateToTheTargetsFarSide()
