@@ -15,7 +15,7 @@ public static class FloatExtensions
         if (value > maxValue)
         {
             // Example with p 0.5: 2.3 gives 2.5, 2.1 gives 2, and 2.8 gives 3.
-            return value > maxValue + midValue / 2 ? minValue + 1 : minValue + midValue;
+            return value > maxValue + (1 - midValue) / 2 ? minValue + 1 : minValue + midValue;
         }
 
         if (value < maxValue)
