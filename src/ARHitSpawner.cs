@@ -77,8 +77,11 @@ public class ARHitSpawner : MonoBehaviour
 
 
 				Anchor anchor = hit.Trackable.CreateAnchor(hit.Pose);
+				Transform previousAnchor = spawned.transform.parent;
 
 				spawned.transform.parent = anchor.transform;
+				if (previousAnchor)
+					Destroy(previousAnchor.gameObject);
 
 				if (ObjectSpawned != null)
 				{
