@@ -670,7 +670,7 @@ public class Character : MonoBehaviour {
 			if((character.CurrentMode == Mode.Exploration) && character != this){
 				if(target == null || character != target.character){
 					if(character.brain.GetType() != typeof(Player)){
-						if(attacker.transform.position.y == character.transform.position.y && CharacterSettings.Distance(attacker.transform.position, character.transform.position) < notificationRange){
+						if(Mathf.Floor(attacker.transform.position.y) == Mathf.Floor(character.transform.position.y) && CharacterSettings.Distance(attacker.transform.position, character.transform.position) < notificationRange){
 							Target.AddToOrUpdate(character, attacker, true);
 						}
 					}
