@@ -1177,11 +1177,12 @@ public class Character : MonoBehaviour {
 			return true;
 		}
 		
-		point.z = (forcedZ) ? zOffset : Mathf.Ceil(point.z) + 1 - brain.zOffset - zOffset;
+		point.z = (forcedZ) ? zOffset : point.z + 1;
 		if(DebugSettings.Instance.movementRaycastCheck && !(brain is Player)){
 			Debug.DrawRay(point, Vector3.down * 10f, DebugSettings.Instance.secondMovementRaycastCheckColor, 5f);
 		}
 		if(!(person.innocent) && Physics.Raycast(point, Vector3.down, out hitInfo, Mathf.Infinity, LayerMask.GetMask("Ground")) && NavMesh.SamplePosition(hitInfo.point, out hit, 0.1f, NavMesh.AllAreas)){
+			gridElement = new GridElement() { x = (hit.position.x).RoundToPoint(CharacterSettings.Instance.characterStep), y = Mathf.Floor(hit.position.y) };
 			if(occupiedPositions.ContainsKey(GetInstanceID())){
 				occupiedPositions[GetInstanceID()] = gridElement;
 			}else{
