@@ -504,7 +504,7 @@ public class Character : MonoBehaviour {
 				//Check is the character has to face the destination or the target
 				Vector3 facingPoint = (agent.remainingDistance > agent.radius) ? agent.velocity : lastSteeringAgent - transform.position;
 
-				float signedAngles = Vector3.SignedAngle(transform.forward, agent.velocity, transform.up);
+				float signedAngles = Vector3.SignedAngle(transform.forward, facingPoint, transform.up);
 				transform.Rotate(Vector3.up, signedAngles * Time.deltaTime * 10f);
 
 				SetDirection(lastSteeringAgent);
