@@ -22,13 +22,17 @@ public class FerrisWheelTests
 
 	// A wheel of eight named cabins spinning at 90°/s about a hub 5 above its stop spot (10, 0.5); cabin i hangs at
 	// the stop spot when the hub's z angle is i*45. Its boarding hotspot at (8, 0.5) runs the ride: finish the
-	// hotspot, board, ride the loop and get off.
-	[Fact]
-	public void RideBoardsAtTheNextStopLoopsAndGetsOffThere()
+	// hotspot, board, ride the loop and get off. With no walkable ground there the rider boards and gets off in place.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void RideBoardsAtTheNextStopLoopsAndGetsOffThere(bool walkable)
 	{
 		StandInHost.ActiveScene = "Fair";
 		StandInHost.ActiveScene = "Fair source";
 		Character player = World.Player(new Vector3(8f, 0f, 0f));
+		Physics.Raycast(new Vector3(0f, 50f, 0f), Vector3.down, out RaycastHit ground);
+		ground.collider.enabled = walkable;
 		GameObject events = new GameObject("EventSystem");
 		EventSystem eventSystem = events.AddComponent<EventSystem>();
 		GameObject hub = new GameObject("Hub");
@@ -71,7 +75,7 @@ public class FerrisWheelTests
 		Assert.Equal("Fair", player.gameObject.scene.name);
 
 		Until(() => fsm.ActiveStateName == "Idle");
-		Assert.Equal(8f, player.transform.position.x, 2);
+		Assert.Equal(walkable ? 8f : 10f, player.transform.position.x, walkable ? 2 : 1);
 		Assert.True(rotator.enabled && eventSystem.enabled);
 	}
 }

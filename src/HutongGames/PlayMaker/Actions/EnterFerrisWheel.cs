@@ -122,14 +122,18 @@ namespace HutongGames.PlayMaker.Actions
 							NavMeshHit navHit;
 							// A stop of 360 uses cabin 0 because 360/45 would be index 8, past the
 							// end of the array; other stops use angle/45, so 135 gives index 3. If
-							// CanMoveTo fails, Leaving is never hooked and the action stays
-							// stopped.
+							// CanMoveTo fails, there is no walk and Leaving seats the character at
+							// once.
 							if ((arrivingDestinationAngle != 360 && character.CanMoveTo(ReferencePortal.Get(cabins.stringValues[(int)arrivingDestinationAngle / 45]).transform.position, out navHit, -1.7f, false)) || (arrivingDestinationAngle == 360 && character.CanMoveTo(ReferencePortal.Get(cabins.stringValues[0]).transform.position, out navHit, -1.7f, false)))
 							{
 								character.Move(navHit.position, CharacterSettings.Instance.walkingSpeed);
 								// Leaving runs when this walk ends and removes itself, so it fires
 								// only once.
 								character.FinishedPath += Leaving;
+							}
+							else
+							{
+								Leaving();
 							}
 						}
 					}

@@ -125,12 +125,16 @@ namespace HutongGames.PlayMaker.Actions
 
 						character.agent.enabled = true;
 						NavMeshHit navHit;
-						// If no NavMesh point is found near the owner, GotOff is never hooked and
-						// input stays off.
+						// If no NavMesh point is found near the owner, there is no walk and GotOff
+						// ends the action where the character stands.
 						if (character.CanMoveTo(Owner.transform.position, out navHit, 0f, false))
 						{
 							character.Move(navHit.position, CharacterSettings.Instance.walkingSpeed);
 							character.FinishedPath += GotOff;
+						}
+						else
+						{
+							GotOff();
 						}
 					}
 				}
