@@ -171,6 +171,22 @@ public class ActionTests
 		Assert.Equal("Done", fsm.ActiveStateName);
 	}
 
+	// An empty entry stands for the player; with no player in the level only the others are waited for.
+	[Fact]
+	public void CharactersDeathWithNoPlayerWaitsForTheOthersOnly()
+	{
+		Character boss = World.Character("Boss", World.Asset<Npc>(), Vector3.zero);
+		PlayMakerFSM fsm = new GameObject("Director").AddComponent<PlayMakerFSM>();
+		fsm.AddState("Watch", new SelectedCharactersDeath { characters = new[] { null, boss }, finishEvent = new FsmEvent("DEAD") });
+		fsm.AddState("Over");
+		fsm.AddTransition("Watch", "DEAD", "Over");
+		StandInHost.Frame();
+		Object.Destroy(boss.gameObject);
+		StandInHost.Frame();
+		Assert.Empty(StandInHost.Exceptions);
+		Assert.Equal("Over", fsm.ActiveStateName);
+	}
+
 	class Recorder : ElementAction
 	{
 		public readonly List<GameObject> targets = new List<GameObject>();

@@ -28,7 +28,10 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     characters[i] = Character.GetPlayer();
                     if (characters[i] == null)
+                    {
+                        counter--;
                         continue;
+                    }
                 }
 
                 if (characters[i].CurrentHealth > 0)
