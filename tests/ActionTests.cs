@@ -70,6 +70,31 @@ public class ActionTests
 		Assert.Same(sit, bench.CurrentExplorationModeEffect);
 	}
 
+	// Two characters take the bench in turn; standing up releases whoever sits there now.
+	[Fact]
+	public void BenchSeatsAndReleasesEachOfItsActuatorsInTurn()
+	{
+		Transform seat = new GameObject("Seat").transform;
+		FinishHotspotAction sat = new FinishHotspotAction { setExplorationMode = true };
+		FinishHotspotAction stood = new FinishHotspotAction { setExplorationMode = true };
+		Effect sit = World.Effect("sit_down", 1.5f, new AddChild { parent = seat }, sat);
+		Effect stand = World.Effect("stand_up", 1.5f, new DetatchSpecificChild(), stood);
+		sat.explorationMode = stand;
+		stood.explorationMode = sit;
+		Hotspot bench = World.Hotspot("Bench", new Vector3(1f, 0f, 0f), null, new[] { sit, stand }, new Effect[0]);
+		foreach (Character sitter in new[] { World.Player(Vector3.zero), World.Character("Guard", World.Asset<Npc>(), new Vector3(2f, 0f, 0f)) })
+		{
+			StandInHost.Frame();
+			sitter.TryToActivate(bench);
+			StandInHost.Frames(3);
+			Assert.Same(seat, sitter.transform.parent);
+			sitter.TryToActivate(bench);
+			StandInHost.Frames(3);
+			Assert.Null(sitter.transform.parent);
+		}
+		Assert.Empty(StandInHost.Exceptions);
+	}
+
 	// The zone reports allies that walk into it, not the player, whether the FSM sits on the zone or watches it through a proxy.
 	[Theory]
 	[InlineData(true)]

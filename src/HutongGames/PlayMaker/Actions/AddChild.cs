@@ -23,14 +23,13 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			// The fallback is written back into the child field, so later runs reuse the actuator
-			// found the first time.
-			child = child ? child : Owner.gameObject.GetComponent<Hotspot>().actuator.transform;
+			// The fallback stays out of the child field, so each run takes the current actuator.
+			Transform added = child ? child : Owner.gameObject.GetComponent<Hotspot>().actuator.transform;
 			// Skipping when child equals parent keeps a transform from being parented to itself.
-			if (child != parent)
+			if (added != parent)
 			{
-				child.parent = parent;
-				child.localPosition = localPosition;
+				added.parent = parent;
+				added.localPosition = localPosition;
 			}
 			Finish();
 		}

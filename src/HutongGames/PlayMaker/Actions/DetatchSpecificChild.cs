@@ -12,8 +12,8 @@ namespace HutongGames.PlayMaker.Actions
         
         public override void OnEnter()
         {
-            child = child ? child : Fsm.Owner.gameObject.GetComponent<Hotspot>().actuator.transform;
-            child.parent = null;
+            Transform detached = child ? child : Fsm.Owner.gameObject.GetComponent<Hotspot>().actuator.transform;
+            detached.parent = null;
             Finish();
         }
     }
