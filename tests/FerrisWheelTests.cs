@@ -77,5 +77,13 @@ public class FerrisWheelTests
 		Until(() => fsm.ActiveStateName == "Idle");
 		Assert.Equal(walkable ? 8f : 10f, player.transform.position.x, walkable ? 2 : 1);
 		Assert.True(rotator.enabled && eventSystem.enabled);
+
+		// The next rider is whoever activates the hotspot then.
+		Character guard = World.Character("Guard", World.Asset<Npc>(), new Vector3(7f, 0f, 0f), World.Faction("ally"));
+		StandInHost.Frame();
+		guard.TryToActivate(boarding);
+		Until(() => guard.transform.parent != null);
+		Assert.Null(player.transform.parent);
+		Until(() => fsm.ActiveStateName == "Idle" && guard.transform.parent == null);
 	}
 }

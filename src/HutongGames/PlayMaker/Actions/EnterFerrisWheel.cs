@@ -56,6 +56,7 @@ namespace HutongGames.PlayMaker.Actions
 		public FsmEvent finishEvent;
 
 		private float arrivingThreshold;
+		private bool actuatorRides;
 
 		private float startAngle;
 		private float arrivingDestinationAngle;
@@ -74,7 +75,9 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			timeCounter = 0;
-			character = character ? character : (Owner.GetComponent<Hotspot>().actuator);
+			// Once left empty, the character is the actuator of each run, not of the first.
+			actuatorRides = actuatorRides || !character;
+			character = actuatorRides ? Owner.GetComponent<Hotspot>().actuator : character;
 			rotator = rotatorGameObject.Value.GetComponent<Rotator>();
 			startAngle = rotator.rotatingObject.transform.eulerAngles.z <= 0 ? rotator.rotatingObject.transform.eulerAngles.z + 360 : rotator.rotatingObject.transform.eulerAngles.z;
 			// Rounds up to the next multiple of 45: 100 gives 135, 315.5 gives 360, and 90 stays

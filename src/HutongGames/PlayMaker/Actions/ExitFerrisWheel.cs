@@ -51,6 +51,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		private Rotator rotator;
 		private bool stopped;
+		private bool actuatorRides;
 		private bool arriving;
 		private UnityEngine.EventSystems.EventSystem eventSystemComponent;
 
@@ -62,7 +63,9 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			timeCounter = 0;
-			character = character ? character : (Owner.GetComponent<Hotspot>().actuator);
+			// Once left empty, the character is the actuator of each run, not of the first.
+			actuatorRides = actuatorRides || !character;
+			character = actuatorRides ? Owner.GetComponent<Hotspot>().actuator : character;
 			rotator = rotatorGameObject.Value.GetComponent<Rotator>();
 			eventSystemComponent = eventSystem.Value.GetComponent<UnityEngine.EventSystems.EventSystem>();
 			// Finds the cabin holding the character by comparing its parent with each named cabin;
