@@ -92,6 +92,27 @@ public class DoorTests
 		Assert.Same(open, leaf.CurrentExplorationModeEffect);
 	}
 
+	// With the door turned so the closed leaf faces 0°, it opens to 270° and closes back, each the short way round.
+	[Fact]
+	public void LeafSwingsTheShortWayWhereItsAnglesCrossZero()
+	{
+		leaf.transform.parent.rotation = Quaternion.identity;
+		Character player = World.Player(new Vector3(-1.2f, 0f, 0f));
+		StandInHost.Frame();
+		foreach (DoorState state in new[] { DoorState.Open, DoorState.Close })
+		{
+			player.TryToActivate(leaf);
+			for (int i = 0; i < 60; i++)
+			{
+				StandInHost.Frame();
+				Assert.True(leaf.transform.eulerAngles.y < 0.01f || leaf.transform.eulerAngles.y > 269.99f, "yaw " + leaf.transform.eulerAngles.y);
+			}
+			Assert.Equal(state, door.doorState);
+			Assert.Equal(state == DoorState.Open ? -90f : 0f, Mathf.DeltaAngle(0f, leaf.transform.eulerAngles.y), 2);
+		}
+		Assert.Empty(StandInHost.Exceptions);
+	}
+
 	[Fact]
 	public void SlamKnocksOutOnlyWhoStandsInTheBandOnTheFarSideAndAlertsNpcsOnTheLevel()
 	{

@@ -72,17 +72,18 @@ namespace HutongGames.PlayMaker.Actions
             while (t < maxT)
             {
                 // t advances before the lerp, so the first frame already moves and the last one
-                // can pass maxT; Mathf.Lerp clamps l to 1, so the door ends exactly on the target.
+                // can pass maxT; Mathf.LerpAngle clamps l to 1, so the door ends exactly on the
+                // target.
                 t += Time.deltaTime;
 
                 l = t / maxT;
 
-                // Each axis is interpolated on its own; for example, y going from 90 to 0 over 0.5
-                // s is 45 after 0.25 s.
+                // Each axis is interpolated on its own, the short way round; for example, y going
+                // from 90 to 0 over 0.5 s is 45 after 0.25 s, and from 270 to 0 it is 315.
                 Vector3 currentRot = new Vector3(
-                Mathf.Lerp(startingRot.x, targetRot.x, l),
-                Mathf.Lerp(startingRot.y, targetRot.y, l),
-                Mathf.Lerp(startingRot.z, targetRot.z, l));
+                Mathf.LerpAngle(startingRot.x, targetRot.x, l),
+                Mathf.LerpAngle(startingRot.y, targetRot.y, l),
+                Mathf.LerpAngle(startingRot.z, targetRot.z, l));
 
                 door.transform.rotation = Quaternion.Euler(currentRot.x, currentRot.y, currentRot.z);
                 yield return null;

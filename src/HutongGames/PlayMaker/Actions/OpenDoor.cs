@@ -85,16 +85,17 @@ namespace HutongGames.PlayMaker.Actions
             float l = 0;
             while (t < maxT)
             {
-                // Uses the same timing as closing: l passes 1 on the final frame and Lerp clamps
-                // it, so the door lands exactly on the target rotation.
+                // Uses the same timing as closing: l passes 1 on the final frame and LerpAngle
+                // clamps it, so the door lands exactly on the target rotation, turning the short
+                // way round even where the angles cross 0.
                 t += Time.deltaTime;
 
                 l = t / maxT;
 
                 Vector3 currentRot = new Vector3(
-                Mathf.Lerp(startingRot.x, targetRot.x, l),
-                Mathf.Lerp(startingRot.y, targetRot.y, l),
-                Mathf.Lerp(startingRot.z, targetRot.z, l));
+                Mathf.LerpAngle(startingRot.x, targetRot.x, l),
+                Mathf.LerpAngle(startingRot.y, targetRot.y, l),
+                Mathf.LerpAngle(startingRot.z, targetRot.z, l));
 
                 door.transform.rotation = Quaternion.Euler(currentRot.x, currentRot.y, currentRot.z);
                 yield return null;
