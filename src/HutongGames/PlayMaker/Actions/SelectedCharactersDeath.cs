@@ -47,6 +47,15 @@ namespace HutongGames.PlayMaker.Actions
             }
         }
 
+        public override void OnExit()
+        {
+            foreach (Character character in characters)
+            {
+                if (character != null)
+                    character.Died -= OnCharacterDie;
+            }
+        }
+
         private void OnCharacterDie()
         {
             counter--;
