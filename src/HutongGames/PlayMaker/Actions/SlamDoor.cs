@@ -101,6 +101,11 @@ namespace HutongGames.PlayMaker.Actions
             m_character.animator.SetTrigger("Slam");
 		}
 
+        public override void OnExit()
+        {
+            Owner.GetComponent<Hotspot>().actuator.AnimationEvent -= SlamAction;
+        }
+
         public bool CheckRotationAdded()
         {
             return !customRotationAdded;
