@@ -84,9 +84,9 @@ public class DialoguePositioner : MonoBehaviour
 
     public void RemoveAllChildren()
     {
-        for (int i = transform.childCount - 1; i >= 0; i--)
+        for (int i = messageContainer.childCount - 1; i >= 0; i--)
         {
-            Destroy(transform.GetChild(i).gameObject);
+            Destroy(messageContainer.GetChild(i).gameObject);
         }
     }
 }

@@ -13,7 +13,7 @@ public class UIBalloon : MonoBehaviour
 
     void Start()
     {
-        
+        canvasGroup = GetComponent<CanvasGroup>();
     }
 
     void Update()

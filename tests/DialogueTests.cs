@@ -401,7 +401,7 @@ public class DialogueTests
 	public void NodeDialogueStacksBalloonsAndSendsTheChosenAnswersEvent()
 	{
 		DialogueSettings.Instance.timeMultiplierPerCharacter = 0.1f;
-		DialogueSettings.Instance.npcBaloonPrefab = Prefab("Npc Balloon", new Vector2(500, 100), typeof(UIBalloon));
+		DialogueSettings.Instance.npcBaloonPrefab = Prefab("Npc Balloon", new Vector2(500, 100), typeof(UIBalloon), typeof(CanvasGroup));
 		DialogueSettings.Instance.playerBaloonPrefab = Prefab("Player Balloon", new Vector2(500, 100), typeof(UIBalloon));
 		DialogueSettings.Instance.choiceButtonPrefab = Prefab("Choice", new Vector2(300, 80), typeof(Button), typeof(ChoiceButton));
 		foreach (GameObject b in new[] { DialogueSettings.Instance.npcBaloonPrefab, DialogueSettings.Instance.playerBaloonPrefab })
@@ -422,6 +422,9 @@ public class DialogueTests
 		StandInHost.Frames(40);
 		Assert.Equal(new[] { -60f, -170f, -280f }, Array.ConvertAll(new[] { 0, 1, 2 }, i => ((RectTransform)messages.GetChild(i)).anchoredPosition.y));
 		Assert.Equal(90f, messages.anchoredPosition.y, 3);
+		UIBalloon first = messages.GetChild(0).GetComponent<UIBalloon>();
+		first.SetAlpha(0.5f);
+		Assert.Equal(0.5f, first.GetComponent<CanvasGroup>().alpha);
 
 		PlayMakerFSM fsm = Fsm(screen, new SpawnDialogueChoices { texts = new[] { "Docks", "Home", "Later" }, eventsNames = new[] { "DOCKS", "HOME", "LATER" } }, "HOME");
 		StandInHost.Frames(2);
@@ -442,6 +445,13 @@ public class DialogueTests
 		Click(choices.GetComponentsInChildren<ChoiceButton>()[1].GetComponent<Button>());
 		StandInHost.Frames(30);
 		Assert.Equal("Done", fsm.ActiveStateName);
+
+		// Clean empties the messages (not their container), so the next dialogue's lines show.
+		manager.Clean();
+		StandInHost.Frame();
+		manager.SpawnBaloon("Again", "Aureliano");
+		Assert.Equal("Again", messages.GetChild(0).GetComponent<UIBalloon>().contentText.text);
+		Assert.Equal(1, messages.childCount);
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
