@@ -337,7 +337,7 @@ public class CharacterInventoryUI : MonoBehaviour
             if (shake) iTween.ShakePosition(buttonPanel.button.gameObject, (Vector3.up+Vector3.right)*shakeIntensity, shakeDuration);
             if (showCanvas) buttonPanel.EnableMessageCanvas(enterAnimation);
 
-            if (highlightedObject != null)
+            if (highlightedObject != null && subscription != TutorialEvent.None)
             {
                 HighlightObject(highlightedObject, subscription);
             }

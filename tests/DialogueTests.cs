@@ -534,6 +534,16 @@ public class DialogueTests
 	}
 
 	[Fact]
+	public void MessageWithNoTutorialEventHighlightsNothing()
+	{
+		PickUpInventoryUI hud = Hud();
+		GameObject button = UIManager.instance.quickInventoryButton;
+		hud.ShowMessage(true, highlightedObject: new List<GameObject> { button });
+		Assert.Null(button.GetComponent<Canvas>());
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void MessageActionsShowTheShareTutorialLockTheModeButtonAndHidePanels()
 	{
 		PickUpInventoryUI hud = Hud();
