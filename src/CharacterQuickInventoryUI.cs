@@ -18,6 +18,8 @@ public class CharacterQuickInventoryUI : CharacterInventoryUI
     public ItemSlotQuick firearmItemSlot;
 
     private Action CharacterWalkingDelegate;
+    private Action InventoryChangedDelegate;
+    private Action<Item, Item> WeaponEquippedDelegate;
 
     public Vector2[] childPivots;
 
@@ -39,8 +41,18 @@ public class CharacterQuickInventoryUI : CharacterInventoryUI
         Character player = Character.GetPlayer();
         if (!player) return;
         CreateInventoryItems<Weapon>(player);
-        player.inventory.Changed += () => { CreateInventoryItems<Weapon>(player); };
-        player.WeaponEquipped += (a, b) => { UpdateItemSlot(a, b); };
+        InventoryChangedDelegate = () => { CreateInventoryItems<Weapon>(player); };
+        WeaponEquippedDelegate = (a, b) => { UpdateItemSlot(a, b); };
+        player.inventory.Changed += InventoryChangedDelegate;
+        player.WeaponEquipped += WeaponEquippedDelegate;
+    }
+
+    private void OnDisable()
+    {
+        Character player = Character.GetPlayer();
+        if (!player) return;
+        player.inventory.Changed -= InventoryChangedDelegate;
+        player.WeaponEquipped -= WeaponEquippedDelegate;
     }
 
     private void UpdateItemSlot(Item previtem, Item item)

@@ -381,6 +381,17 @@ public class InventoryTests : IDisposable
 		StandInHost.Frames(10);
 	}
 
+	[Fact]
+	public void ReopenedQuickBarRebuildsOncePerChange()
+	{
+		CharacterQuickInventoryUI bar = Inv.QuickBar(UIManager.instance.transform);
+		bar.gameObject.SetActive(true);
+		bar.gameObject.SetActive(false);
+		bar.gameObject.SetActive(true);
+		player.inventory.Add(Inv.Item<Knife>("knife"));
+		Assert.Equal(1, bar.secondPivot.childCount);
+	}
+
 	// Ammo is copies of the firearm: each copy taken (RemoveItemFromInventory) counts the quick slot down and keeps the gun in hand until none is left.
 	[Fact]
 	public void FirearmCopiesCountAsAmmo()
