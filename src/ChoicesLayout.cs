@@ -46,7 +46,7 @@ public class ChoicesLayout : MonoBehaviour
 		for (int i = 1; i < transform.childCount; i++)
 		{
 			float spacing = firstRowWidth == 0f ? 0f : horizontalSpacing;
-			if (firstRowWidth + transform.GetChild(i).GetComponent<RectTransform>().sizeDelta.x + spacing + padding.left + padding.right <= GetComponent<RectTransform>().sizeDelta.x)
+			if (secondRowWidth == 0f && firstRowWidth + transform.GetChild(i).GetComponent<RectTransform>().sizeDelta.x + spacing + padding.left + padding.right <= GetComponent<RectTransform>().sizeDelta.x)
 			{
 				MoveToNextPosition(transform.GetChild(i).GetComponent<RectTransform>(), ref firstRowWidth, spacing);
 				firstRowLastIndex = i;

@@ -455,6 +455,18 @@ public class DialogueTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
+	[Fact]
+	public void ChoicesAfterAnOverflowStayOnTheSecondRow()
+	{
+		ChoicesLayout choices = World.Ui<ChoicesLayout>(null, "Choices");
+		choices.GetComponent<RectTransform>().sizeDelta = new Vector2(700, 300);
+		foreach (float width in new[] { 300f, 500f, 100f })
+			World.Ui<RectTransform>(choices.transform, "Choice").sizeDelta = new Vector2(width, 80);
+		choices.Reposition();
+		Assert.Equal(new[] { new Vector2(0, 40), new Vector2(-50, -40), new Vector2(250, -40) },
+			Array.ConvertAll(new[] { 0, 1, 2 }, i => ((RectTransform)choices.transform.GetChild(i)).anchoredPosition));
+	}
+
 	static MessagePanel Panel(string name, Transform parent)
 	{
 		MessagePanel panel = World.Ui<MessagePanel>(parent, name);
