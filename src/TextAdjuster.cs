@@ -131,8 +131,6 @@ public class TextAdjuster : MonoBehaviour
 
 	private float CalculateLength(string text)
 	{
-		var font = uiText.font;
-
-		return ((float)text.Length) * font.normalSpacingOffset;
+		return uiText.GetPreferredValues(text).x;
 	}
 }

@@ -88,6 +88,7 @@ public class DialogueTests
 		balloon.triangle = Ui("Triangle", balloon.transform, typeof(Image)).GetComponent<RectTransform>();
 		balloon.textContainer = World.Ui<RectTransform>(balloon.transform, "Container");
 		balloon.text = Ui("Text", balloon.textContainer, typeof(TextAdjuster)).GetComponent<TextMeshProUGUI>();
+		balloon.text.GetComponent<TextAdjuster>().maxTextWidth = 600;
 		balloon.speakerName = World.Ui<TextMeshProUGUI>(balloon.transform, "Speaker");
 
 		DialogueOption option = Ui("Option", prefabs, typeof(Image), typeof(Button)).AddComponent<DialogueOption>();
@@ -310,7 +311,7 @@ public class DialogueTests
 		GameObject prefab = Ui(name, holder.transform, components);
 		prefab.GetComponent<RectTransform>().sizeDelta = size;
 		World.Ui<Text>(prefab.transform, "Text");
-		Ui("Fit", prefab.transform, typeof(TextAdjuster));
+		Ui("Fit", prefab.transform, typeof(TextAdjuster)).GetComponent<TextAdjuster>().maxTextWidth = 600;
 		return prefab;
 	}
 
@@ -637,7 +638,6 @@ public class DialogueTests
 	{
 		TextAdjuster adjuster = World.Ui<TextAdjuster>(null, "Text");
 		TextMeshProUGUI text = adjuster.GetComponent<TextMeshProUGUI>();
-		text.font.normalSpacingOffset = 10;
 		text.text = "a quick brown fox jumps over the lazy dog";
 		adjuster.textAdjustingType = type;
 		adjuster.maxTextWidth = 150;

@@ -45,6 +45,16 @@ namespace TMPro
 		{
 		}
 
+		// The size the given text takes when drawn, as TMP_Text.GetPreferredValues(string) gives it.
+		public Vector2 GetPreferredValues(string sourceText)
+		{
+			string[] lines = sourceText.Split('\n');
+			int widest = 0;
+			foreach (string line in lines)
+				widest = Math.Max(widest, line.Length);
+			return new Vector2(widest * CharacterWidth, lines.Length * LineHeight);
+		}
+
 		public Vector2 GetRenderedValues(bool onlyVisibleCharacters)
 		{
 			if (string.IsNullOrEmpty(text))
