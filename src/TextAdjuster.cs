@@ -23,7 +23,7 @@ public class TextAdjuster : MonoBehaviour
 		List<string> strings = textAdjustingType == TextAdjustingType.Width ? TextBasedOnWidth(uiText.text, maxTextWidth) : TextBasedOnCharactersCount(uiText.text, maxCharacterCountPerLine);
 
 		string s = string.Empty;
-		int stringsLargestLineLength = strings[0].Length;
+		int stringsLargestLineLength = strings[strings.Count - 1].Length;
 
 		for (int i = 0; i < strings.Count - 1; i++)
 		{
