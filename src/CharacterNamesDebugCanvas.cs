@@ -8,8 +8,6 @@ public class CharacterNamesDebugCanvas : MonoBehaviour
 	public GameObject textPrefab;
 	List<CharacterDebugText> debugTexts;
 
-	private System.Action handler;
-
 	void Start ()
 	{
         debugTexts = new List<CharacterDebugText>();
@@ -46,12 +44,13 @@ public class CharacterNamesDebugCanvas : MonoBehaviour
 
     private void RemoveTextSubscriptions(CharacterDebugText debugText)
     {
-        handler = () => { RemoveText(debugText); };
+        System.Action handler = null;
+        handler = () => { RemoveText(debugText, handler); };
         debugText.character.Died += handler;
         debugText.character.Hidden += handler;
     }
 
-    private void RemoveText(CharacterDebugText debugText)
+    private void RemoveText(CharacterDebugText debugText, System.Action handler)
     {
         Destroy(debugText.text);
         debugTexts.Remove(debugText);
