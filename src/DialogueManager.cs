@@ -329,7 +329,12 @@ public class DialogueManager : MonoBehaviour
 
     public IEnumerator Read(DialogueFragment dialogueFragment, GameObject balloon = null)
     {
-        var readingTime = ((dialogueFragment.text.Get(DialogueSettings.Instance.language).Length * 40f) + 1300f) /
+        var text = dialogueFragment.text.Get(DialogueSettings.Instance.language);
+        if (text == string.Empty)
+        {
+            text = dialogueFragment.text.Get(DialogueSettings.Instance.defaultLanguage);
+        }
+        var readingTime = ((text.Length * 40f) + 1300f) /
                           1000f;
 
         if (DebugSettings.Instance.fastTimeMode)

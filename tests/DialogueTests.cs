@@ -346,7 +346,7 @@ public class DialogueTests
 		Assert.Equal(beaten.gameObject, plea.target);
 		Assert.Equal("Pietà! Ti prego, pietà!", plea.GetComponentInChildren<TextMeshProUGUI>().text);
 
-		StandInHost.Frames(70);
+		StandInHost.Frames(95);
 		Assert.Equal("Run", fsm.ActiveStateName);
 		StandInHost.Frames(10);
 		Assert.True(balloon.GetComponent<Animator>().GetBool("Deactivated"));
