@@ -189,7 +189,7 @@ public class ExchangeCanvas : InventoryCanvasManager
             {
                 foreach(ElementAction finishAction in finishTradeActions)
                 {
-                    finishAction.StartAction(new GameObject());
+                    finishAction.StartAction(gameObject);
                 }
             }
             gameObject.SetActive(false);
