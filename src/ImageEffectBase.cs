@@ -21,8 +21,8 @@ public class ImageEffectBase : MonoBehaviour
     {
         if (material == null)
         {
-            // Built once, on first render, and flagged so it is neither shown in the hierarchy nor
-            // saved with the scene.
+            // Built on the first render after enabling, and flagged so it is neither shown in the
+            // hierarchy nor saved with the scene.
             material = new Material(shader);
             material.hideFlags = HideFlags.HideAndDontSave;
         }
@@ -33,5 +33,11 @@ public class ImageEffectBase : MonoBehaviour
         material.SetFloat("_barrel", par0);
         material.SetFloat("_alpha", par1);
         Graphics.Blit(source, destination, material);
+    }
+
+    void OnDisable()
+    {
+        if (material)
+            DestroyImmediate(material);
     }
 }

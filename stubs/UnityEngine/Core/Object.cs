@@ -95,6 +95,12 @@ namespace UnityEngine
 			StandInHost.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
 
+		public static void DestroyImmediate(Object obj)
+		{
+			if (!IsNull(obj))
+				obj.DestroyNow();
+		}
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
