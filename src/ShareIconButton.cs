@@ -36,6 +36,9 @@ public class ShareIconButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
         if (result)
         {
+            // Activate re-runs OnEnable after every drag: subscribe once.
+            shareChoiceManager.DragBegin -= Deactivate;
+            shareChoiceManager.DragEnd -= Activate;
             shareChoiceManager.DragBegin += Deactivate;
             shareChoiceManager.DragEnd += Activate;
         }
@@ -45,6 +48,12 @@ public class ShareIconButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
             // inert.
             enabled = false;
         }
+    }
+
+    private void OnDestroy()
+    {
+        shareChoiceManager.DragBegin -= Deactivate;
+        shareChoiceManager.DragEnd -= Activate;
     }
 
     public void Activate()
