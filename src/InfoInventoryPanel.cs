@@ -127,6 +127,10 @@ public class InfoInventoryPanel : MonoBehaviour
 				}
 				itemName.text = title;
 			}
+			else
+			{
+				itemName.text = string.Empty;
+			}
 
 			examine.gameObject.SetActive(item.GetType() == typeof(Clue) && !CharacterInventoryUI.hideMode);
 
