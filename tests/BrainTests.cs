@@ -85,16 +85,21 @@ public class BrainTests
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
-	// A cover of one side hotspot each way, at x 4 and 6; the NPC takes the one with the cover between it and its target.
+	// A cover of one side hotspot each way, at x 4 and 6; the NPC takes the one with the cover between it and its target,
+	// unless another character stands on that side hotspot's grid cell (a lane deeper, out of the line of sight).
 	[Theory]
-	[InlineData(false, 0f, 9f, 4f)]
-	[InlineData(true, 10f, 1f, 6f)]
-	public void SoldierAndCowardTakeCoverOnTheSideAwayFromTheirTarget(bool coward, float npcX, float playerX, float coverX)
+	[InlineData(false, 0f, 9f, 4f, false)]
+	[InlineData(true, 10f, 1f, 6f, false)]
+	[InlineData(false, 0f, 9f, 4f, true)]
+	[InlineData(true, 10f, 1f, 6f, true)]
+	public void SoldierAndCowardTakeCoverOnTheSideAwayFromTheirTarget(bool coward, float npcX, float playerX, float coverX, bool occupied)
 	{
 		World.Cover(5f);
 		Firearm pistol = World.Asset<Firearm>("pistol");
 		pistol.startingAmmo = 5;
 		World.Player(new Vector3(playerX, 0f, 0f));
+		if (occupied)
+			World.Character("Other", World.Asset<Civilian>(), new Vector3(coverX, 0f, 1f));
 		Character npc;
 		if (coward)
 		{
@@ -110,36 +115,18 @@ public class BrainTests
 		StandInHost.Frame();
 		npc.SwitchMode();
 		StandInHost.Frames(2);
+		if (occupied)
+		{
+			Assert.Null(npc.storedHotspot);
+			Assert.Empty(StandInHost.Exceptions);
+			return;
+		}
 		Hotspot taken = CoverGenerator.allCovers.Find(x => x.transform.position.x == coverX);
 		Assert.Same(taken, npc.storedHotspot);
 		Assert.Same(npc, Hotspot.storedHotspots[taken]);
 		StandInHost.Frames(90);
 		Assert.InRange(npc.transform.position.x, coverX - 0.5f, coverX + 0.5f);
 		Assert.NotNull(npc.cover);
-		Assert.Empty(StandInHost.Exceptions);
-	}
-
-	// The same, with another character on that side hotspot's grid cell (a lane deeper, out of the line of sight): the NPC passes it over.
-	[Theory]
-	[InlineData(false, 0f, 9f, 4f)]
-	[InlineData(true, 10f, 1f, 6f)]
-	public void SoldierAndCowardPassOverACoverSpotAnotherCharacterStandsOn(bool coward, float npcX, float playerX, float coverX)
-	{
-		World.Cover(5f);
-		Firearm pistol = World.Asset<Firearm>("pistol");
-		pistol.startingAmmo = 5;
-		World.Player(new Vector3(playerX, 0f, 0f));
-		World.Character("Other", World.Asset<Civilian>(), new Vector3(coverX, 0f, 1f));
-		Character npc = coward ? Fighter<Coward>("Coward", npcX) : Fighter<Soldier>("Soldier", npcX);
-		if (coward)
-			((Coward)npc.brain).coverDistance = 10f;
-		else
-			((Soldier)npc.brain).coverDistance = 10f;
-		npc.inventory.Add(pistol);
-		StandInHost.Frame();
-		npc.SwitchMode();
-		StandInHost.Frames(2);
-		Assert.Null(npc.storedHotspot);
 		Assert.Empty(StandInHost.Exceptions);
 	}
 
