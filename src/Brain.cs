@@ -104,7 +104,7 @@ public abstract class Brain : ScriptableObject
                 {
                     lostTarget.Memorize(true);
                     if (!(character.brain is Coward))
-                        character.brain.PickCover(character, (Character)lostTarget);
+                        character.brain.PickCover(character, lostTarget);
                 }
             }
         }  

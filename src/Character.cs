@@ -286,7 +286,7 @@ public class Character : MonoBehaviour {
 			currentHealth = value;
 			//If changing value is different from null and also different from 0
 			//send an event to the HealthChanged subscriber with the new health value
-			if (HealthChanged != null){HealthChanged((float)value / (float)person.maxHealth);}
+			if (HealthChanged != null){HealthChanged((float)value / person.maxHealth);}
 		}
 	}
 
@@ -336,7 +336,7 @@ public class Character : MonoBehaviour {
 			//If phisical weapon is setted. Otherwise if WeaponEquippedList !=null it will be triggered WeaponEquipped event
 			if(heldWeapon != value){
 				Item prevWeapon = heldWeapon;
-				heldWeapon = (Weapon)value;
+				heldWeapon = value;
 				Target.ResetAimingTime(targets);
 				if (WeaponEquipped != null){ WeaponEquipped(prevWeapon, value); }
 			}
@@ -1116,7 +1116,7 @@ public class Character : MonoBehaviour {
 	{
 		while (targets.Count > 0 && targets[0].inSight)
 		{
-			brain.PickCover (this, (Character)targets[0]);
+			brain.PickCover (this, targets[0]);
 			yield return new WaitForSeconds (CombatSettings.Instance.lookForCoverInterval);
 		}
 		coverCoroutine = null;

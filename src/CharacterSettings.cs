@@ -13,7 +13,7 @@ public class CharacterSettings : ScriptableObject
 		{
 			if(!instance)
 			{
-				CharacterSettings [] temp  = Resources.FindObjectsOfTypeAll<CharacterSettings >() as CharacterSettings [];
+				CharacterSettings [] temp  = Resources.FindObjectsOfTypeAll<CharacterSettings >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else

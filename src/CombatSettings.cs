@@ -12,7 +12,7 @@ public class CombatSettings : ScriptableObject
 		{
 			if(!instance)
 			{
-				CombatSettings [] temp  = Resources.FindObjectsOfTypeAll<CombatSettings >() as CombatSettings [];
+				CombatSettings [] temp  = Resources.FindObjectsOfTypeAll<CombatSettings >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else

@@ -28,7 +28,7 @@ public class DebugKeys : MonoBehaviour
     public void GodMode()
     {
         Character playerCharacter = Character.GetPlayer();
-        if ((bool)playerCharacter)
+        if (playerCharacter)
             playerCharacter.CurrentHealth = int.MaxValue;
 
 

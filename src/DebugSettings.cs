@@ -11,7 +11,7 @@ public class DebugSettings : ScriptableObject
 		{
 			if(!instance)
 			{
-				DebugSettings [] temp  = Resources.FindObjectsOfTypeAll<DebugSettings >() as DebugSettings [];
+				DebugSettings [] temp  = Resources.FindObjectsOfTypeAll<DebugSettings >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else

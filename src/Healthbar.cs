@@ -71,9 +71,9 @@ public class Healthbar {
 		if(player != null) {
 			Mode gameMode = player.CurrentMode;
 			if(gameMode == Mode.Action) {
-				// Example: 30 of 120 health gives a fill of 0.25; the float casts keep the ratio
+				// Example: 30 of 120 health gives a fill of 0.25; the float cast keeps the ratio
 				// fractional.
-				SetFill((float)character.CurrentHealth / (float)character.person.maxHealth);
+				SetFill((float)character.CurrentHealth / character.person.maxHealth);
 				Show();
 			} else {
 				Hide();

@@ -21,7 +21,7 @@ public class SoundsData : ScriptableObject
 		{
 			if(!instance)
 			{
-				SoundsData [] temp  = Resources.FindObjectsOfTypeAll<SoundsData >() as SoundsData [];
+				SoundsData [] temp  = Resources.FindObjectsOfTypeAll<SoundsData >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else
