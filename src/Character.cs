@@ -1138,7 +1138,7 @@ public class Character : MonoBehaviour {
 			x = ((hit.position.x).RoundToPoint(CharacterSettings.Instance.characterStep)),
 			y = (Mathf.Floor(hit.position.y))
 		};
-		Direction direction = (Direction)((point.x < transform.position.x) ? 0 : 1);
+		Direction direction = (point.x < transform.position.x) ? Direction.Left : Direction.Right;
 		while(hitGridSampling && isGroundHit && isFreeMatrix){
 			isFreeMatrix = false;
 			gridElement = new GridElement() {
@@ -1160,7 +1160,7 @@ public class Character : MonoBehaviour {
 				}
 			}
 			if(isFreeMatrix){
-				point.x += ((int)direction == 0) ? 1 : -1;
+				point.x += (direction == Direction.Left) ? 1 : -1;
 			}
 			hit.position = point;
 		}
@@ -1245,8 +1245,8 @@ public class Character : MonoBehaviour {
 	/// </summary>
 	/// <param name="positionToFace">Position to face.</param>
 	private void SetDirection(Vector3 positionToFace){
-		CurrentDirection = (Direction)((transform.position.x > positionToFace.x) ? 0 : (int)CurrentDirection);
-		CurrentDirection = (Direction)((transform.position.x < positionToFace.x) ? 1 : (int)CurrentDirection);
+		CurrentDirection = (transform.position.x > positionToFace.x) ? Direction.Left : CurrentDirection;
+		CurrentDirection = (transform.position.x < positionToFace.x) ? Direction.Right : CurrentDirection;
 	}
 
 	/// <summary>

@@ -1,4 +1,4 @@
-// Left and Right are cast to and from 0 and 1 in Character; Any means no starting facing.
+// Any means no starting facing.
 public enum Direction
 {
 	Left = 0,

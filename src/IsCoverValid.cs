@@ -6,7 +6,7 @@ public class IsCoverValid : CheckLeafNode
 {
     public float targetCoverDistance = 0;
     public enum CoverPickingType { Soldier, Coward}
-    public CoverPickingType type = 0;
+    public CoverPickingType type = CoverPickingType.Soldier;
 
     public override NodeStatus Run(Character character, out LeafNode runningNode)
     {
