@@ -47,14 +47,13 @@ public abstract class Brain : ScriptableObject
                                     {
                                         character.blockingCharacter = null;
                                     }
-                                    bool isAi = true;
-                                    if (isAi && character.brain.GetType() == typeof(Player) && seenCharacter.hisHotspot && seenCharacter.hisHotspot.GetCurrentEffect(character.CurrentMode) != null)
+                                    if (character.brain.GetType() == typeof(Player) && seenCharacter.hisHotspot && seenCharacter.hisHotspot.GetCurrentEffect(character.CurrentMode) != null)
                                     {
                                         if (seenCharacter.hisHotspot.GetCurrentEffect(character.CurrentMode).showInEnemyOnly && seenCharacter.faction == character.faction)
                                             return;
                                         seenCharacter.hisHotspot.ShowHotspot(
                                             seenCharacter.hisHotspot.GetCurrentEffect(character.CurrentMode) is Attack ?
-                                                (character.canAttack ? true : false) :
+                                                character.canAttack :
                                                 true
                                             );
                                     }

@@ -380,7 +380,7 @@ public class Character : MonoBehaviour {
 	#region Methods
 
 	public static Character GetPlayer() {
-		return allCharacters?.Find(x => x.brain is Player);;
+		return allCharacters?.Find(x => x.brain is Player);
 	}
 
 	/// <summary>
@@ -530,7 +530,6 @@ public class Character : MonoBehaviour {
 		Character player = GetPlayer();
 		if(player && hisHotspot && hisHotspot.GetCurrentEffect(player.CurrentMode) && currentHealth > 0){
 			if(hisHotspot.GetCurrentEffect(player.CurrentMode) is Attack || hisHotspot.GetCurrentEffect(player.CurrentMode).name.ToLower().Contains("talk")){
-				float playerModelOffset = ((hisHotspot.GetCurrentEffect(player.CurrentMode).iconOffset.y < 0) ? 1 : -1) * (CharacterSettings.Instance.characterHotspotVertical * 0.5f);
 				hisHotspot.UpdateAttackIconSize(Mathf.InverseLerp(CharacterSettings.Instance.walkingSpeed, CharacterSettings.Instance.runningSpeed, agent.velocity.magnitude).Remap(0f, 1f, 1f, 2f));
 			}
 		}
@@ -952,7 +951,7 @@ public class Character : MonoBehaviour {
 			timeForKnockedout += Time.deltaTime;
 			yield return null;
 		}
-		if(CurrentHealth > 0){IsKnockedout = false;};
+		if(CurrentHealth > 0){IsKnockedout = false;}
 	}
 
 	private IEnumerator StunRecover(){
@@ -962,7 +961,7 @@ public class Character : MonoBehaviour {
 			timeForStunned += Time.deltaTime;
 			yield return null;
 		}
-		if(CurrentHealth > 0){IsStunned = false;};
+		if(CurrentHealth > 0){IsStunned = false;}
 	}
 
 	private IEnumerator Recoil(Vector3 force){
@@ -1224,7 +1223,7 @@ public class Character : MonoBehaviour {
 	{
 		// Recalculate Path
 		NavMeshPath path = new NavMeshPath();
-		bool success = NavMesh.CalculatePath(transform.position, destination, NavMesh.AllAreas, path);
+		NavMesh.CalculatePath(transform.position, destination, NavMesh.AllAreas, path);
 		Vector3[] corners = path.corners;
 
 		if (corners.Length > 0 && agent.destination != corners[corners.Length - 1])
@@ -1680,7 +1679,6 @@ public class Character : MonoBehaviour {
 			foreach(Collider col in attackedCharacters){
 				Character character = col.GetComponent<Character>();
 				if(character && character != this && !character.IsKnockedout){
-					Direction direction = (Direction)((currentPosition.x - col.transform.position.x > 0) ? 1 : 0);
 					character.GetKnockedout();
 					if(character.CurrentMode == Mode.Exploration){
 						character.SwitchMode();

@@ -18,11 +18,7 @@ public class CharacterAnimatorBehaviour : StateMachineBehaviour
     {
         var agent = animator.GetComponent<NavMeshAgent>();
 
-        var velocity = 0f;
-
         var targetSpeed = Mathf.InverseLerp(0, runSpeed, agent.velocity.magnitude);
-
-        var sped = animator.GetFloat("MovingSpeed");
 
         animator.SetFloat("MovingSpeed", 
                             targetSpeed);

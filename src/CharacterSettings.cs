@@ -45,7 +45,6 @@ public class CharacterSettings : ScriptableObject
 
 	[Title("Hotspots")]
 	public float hotspotDistanceDifferenceRecast;
-	public float characterHotspotVertical;
 	public float hotspotActivationPointDistance;
 	public float hotspotActivationShortDistance;
 	public float hotspotActivationLongDistance;

@@ -17,7 +17,7 @@ public class MoveToTargetLastPosition : ActionLeafNode
         if (movementTimers == null)
             movementTimers = new Dictionary<int, float>();
 
-        if (!movementTimers.ContainsKey(character.GetHashCode()))
+        if (!movementTimers.ContainsKey(hash))
             movementTimers.Add(hash, 0);
 
         if (movementTimers[hash] <= 0)
