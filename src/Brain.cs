@@ -115,7 +115,7 @@ public abstract class Brain : ScriptableObject
         {
             if (target.inSight && !target.canBeCountered && character.attackedCharacter != target.character)
             {
-                int CharacterStat = character.Person.combatStats.GetStat(character.HeldWeapon);
+                int characterStat = character.Person.combatStats.GetStat(character.HeldWeapon);
                 float coverAmount = target.character.cover && character.HeldWeapon is Firearm ? target.character.cover.coverAmount : 0;
                 
                 if(Hotspot.storedHotspots.ContainsValue(target.character) &&  target.character.cover != null)
@@ -136,9 +136,9 @@ public abstract class Brain : ScriptableObject
                     }
                 }
                 
-                float charStatManipulation = character.status.percentageValue ? CharacterStat * (character.status.combatModifier / 100) : character.status.combatModifier;
+                float charStatManipulation = character.status.percentageValue ? characterStat * (character.status.combatModifier / 100) : character.status.combatModifier;
                 target.UpdateAimingTime();
-                target.hitChance = Mathf.Lerp(target.hitChance, Mathf.Lerp((CharacterStat + charStatManipulation), 100 - coverAmount, target.aimingModifier), 0.5f);
+                target.hitChance = Mathf.Lerp(target.hitChance, Mathf.Lerp((characterStat + charStatManipulation), 100 - coverAmount, target.aimingModifier), 0.5f);
             }
             
             if(GetType() == typeof(Player) && target.character.hisHotspot && target.character.hisHotspot.GetCurrentEffect(character.CurrentMode) is Attack)

@@ -92,10 +92,10 @@ public class Healthbar {
 	public void SetPosition() {
 		if (!character)
 			return;
-		Vector3 vector3 = CharacterSettings.Instance.healthbarOffset;
+		Vector3 offset = CharacterSettings.Instance.healthbarOffset;
 		// The offset is added in world space before projecting, so it scales with the character's
 		// distance from the camera.
-		rect.transform.position = UIManager.mainCamera.WorldToScreenPoint(character.transform.position + vector3);
+		rect.transform.position = UIManager.mainCamera.WorldToScreenPoint(character.transform.position + offset);
 	}
 	
 	public void SetFill(float fill) {

@@ -32,14 +32,14 @@ public class Target
 			}
 			if(character.targets.Exists(x => x.character == target))
 			{
-				Target dbg =character.targets.Find(x => x.character == target);
-				dbg.lastSeenPosition = target.agent.steeringTarget;
-				dbg.inSight = inSight;
+				Target existing = character.targets.Find(x => x.character == target);
+				existing.lastSeenPosition = target.agent.steeringTarget;
+				existing.inSight = inSight;
 			}else
 			{
-				var tmp = (Target)target;
-				tmp.inSight = inSight;
-				character.targets.Add(tmp);
+				Target added = target;
+				added.inSight = inSight;
+				character.targets.Add(added);
 			}
 		}
 	}
