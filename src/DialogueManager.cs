@@ -494,7 +494,6 @@ public class DialogueManager : MonoBehaviour
 
         ParserUtility.ParseString(dialogueFragment.outputExpression);
 
-        var inventory = UIManager.instance.GetComponentInChildren<CharacterInventoryUI>();
         if (tutorial.isActiveAndEnabled)
         {
             tutorial.ResetCanvas();
@@ -527,17 +526,16 @@ public class DialogueManager : MonoBehaviour
         scrollRect.movementType = ScrollRect.MovementType.Clamped;
     }
 
-    private IEnumerator SlideAnimation(RectTransform container, float targetY, float lerp = 0.2f)
+    private IEnumerator SlideAnimation(RectTransform container, float targetY, float duration = 0.2f)
     {
         var time = 0f;
-        var timeLerp = lerp;
         Debug.Log(targetY);
         var containerStart = container.anchoredPosition;
-        while (time < timeLerp)
+        while (time < duration)
         {
             time += Time.unscaledDeltaTime;
             container.anchoredPosition =
-                new Vector2(containerStart.x, Mathf.Lerp(containerStart.y, targetY, time / timeLerp));
+                new Vector2(containerStart.x, Mathf.Lerp(containerStart.y, targetY, time / duration));
             yield return null;
         }
 

@@ -12,7 +12,7 @@ public class DialogueSettings : ScriptableObject {
 		{
 			if(!instance)
 			{
-				DialogueSettings [] temp  = Resources.FindObjectsOfTypeAll<DialogueSettings >() as DialogueSettings [];
+				DialogueSettings [] temp  = Resources.FindObjectsOfTypeAll<DialogueSettings >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else

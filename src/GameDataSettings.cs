@@ -43,7 +43,7 @@ public class GameDataSettings : ScriptableObject
 		{
 			if(!instance)
 			{
-				GameDataSettings [] temp  = Resources.FindObjectsOfTypeAll<GameDataSettings >() as GameDataSettings [];
+				GameDataSettings [] temp  = Resources.FindObjectsOfTypeAll<GameDataSettings >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else

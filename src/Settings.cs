@@ -11,7 +11,7 @@ public class Settings : ScriptableObject
 		{
 			if(!instance)
 			{
-				Settings [] temp  = Resources.FindObjectsOfTypeAll<Settings >() as Settings [];
+				Settings [] temp  = Resources.FindObjectsOfTypeAll<Settings >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else
