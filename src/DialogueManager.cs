@@ -282,13 +282,13 @@ public class DialogueManager : MonoBehaviour
 
     private int GetTrustRangeIndex(float value)
     {
-        var num = 0;
+        var index = 0;
         foreach (var phrase in CharacterSettings.Instance.trustPhrases)
         {
             if (phrase.range.Within(value, true))
-                return num;
+                return index;
 
-            num++;
+            index++;
         }
 
         return -1;

@@ -96,8 +96,8 @@ public class GameDataSettings : ScriptableObject
 	public Person GetSpeaker(DialogueFragment fragment,Person activePlayer)
 	{
 		string [] names = fragment.speaker.name.Split('-');
-		string debugPlayerName = names[0] == activePlayer.name ? names[1] : names[0];
-		switch(debugPlayerName)
+		string otherPlayerName = names[0] == activePlayer.name ? names[1] : names[0];
+		switch(otherPlayerName)
 		{
 			case "Aureliano":
 				return aureliano;

@@ -87,9 +87,9 @@ namespace ExpressionParser.Functions
                     //Se non rappresenta un operatore logico, ma se è una variabile o un int, se è una variabile fa il add to all tokens delle variabili, se no lo trasforma in un int e lo aggiunge.
                     try
                     {
-                        int num = Convert.ToInt32(tokenString);
-                        allTokens.Add(new IntToken(num));
-                        Console.WriteLine("Int Value Token " + num);
+                        int value = Convert.ToInt32(tokenString);
+                        allTokens.Add(new IntToken(value));
+                        Console.WriteLine("Int Value Token " + value);
                     }
                     catch
                     {
@@ -224,10 +224,10 @@ namespace ExpressionParser.Functions
         {
             try
             {
-                int a2 = Convert.ToInt32(a.symbol);
-                int b2 = Convert.ToInt32(b.symbol);
+                int aValue = Convert.ToInt32(a.symbol);
+                int bValue = Convert.ToInt32(b.symbol);
 
-                if (a2 <= b2)
+                if (aValue <= bValue)
                 {
                     return new TrueToken();
                 }
@@ -243,10 +243,10 @@ namespace ExpressionParser.Functions
         {
             try
             {
-                int a2 = Convert.ToInt32(a.symbol);
-                int b2 = Convert.ToInt32(b.symbol);
+                int aValue = Convert.ToInt32(a.symbol);
+                int bValue = Convert.ToInt32(b.symbol);
 
-                if (a2 >= b2)
+                if (aValue >= bValue)
                 {
                     return new TrueToken();
                 }
@@ -262,10 +262,10 @@ namespace ExpressionParser.Functions
         {
             try
             {
-                int a2 = Convert.ToInt32(a.symbol);
-                int b2 = Convert.ToInt32(b.symbol);
+                int aValue = Convert.ToInt32(a.symbol);
+                int bValue = Convert.ToInt32(b.symbol);
 
-                if (a2 < b2)
+                if (aValue < bValue)
                 {
                     return new TrueToken();
                 }
@@ -281,10 +281,10 @@ namespace ExpressionParser.Functions
         {
             try
             {
-                int a2 = Convert.ToInt32(a.symbol);
-                int b2 = Convert.ToInt32(b.symbol);
+                int aValue = Convert.ToInt32(a.symbol);
+                int bValue = Convert.ToInt32(b.symbol);
 
-                if (a2 > b2)
+                if (aValue > bValue)
                 {
                     return new TrueToken();
                 }
