@@ -83,22 +83,22 @@ namespace HutongGames.PlayMaker.Actions
             iTween.RotateAdd(door, iTween.Hash("amount", amount, "time", rotationTime, "easetype", animType));
             door.GetComponentInParent<Door>().Slam(direction);
             door.transform.parent.GetComponent<Door>().SetDoorState(DoorState.Open);
-            var m_character = Owner.GetComponent<Hotspot>().actuator;
+            var actuator = Owner.GetComponent<Hotspot>().actuator;
             // Unsubscribing here means the slam runs once, even if the animation raises more
             // events.
-            m_character.AnimationEvent -= SlamAction;
+            actuator.AnimationEvent -= SlamAction;
             Fsm.Event(finishEvent);
             Finish();
         }
 
 		public override void OnEnter()
 		{
-            Character m_character = Owner.GetComponent<Hotspot>().actuator;
+            Character actuator = Owner.GetComponent<Hotspot>().actuator;
             SlamAction = Slam;
             // The handler must be attached before the trigger is set, so it is in place when the
             // animation raises its event.
-            m_character.AnimationEvent += SlamAction;
-            m_character.animator.SetTrigger("Slam");
+            actuator.AnimationEvent += SlamAction;
+            actuator.animator.SetTrigger("Slam");
 		}
 
         public override void OnExit()
