@@ -61,7 +61,7 @@ public class ARTools : MonoBehaviour
 
         if (!ARMainCamera)
         {
-            ARMainCamera=System.Linq.Enumerable.ToList(ARKit).Find(ar => ar.GetComponentInChildren<Camera>()!=null).GetComponentInChildren<Camera>();
+            ARMainCamera=ARKit.ToList().Find(ar => ar.GetComponentInChildren<Camera>()!=null).GetComponentInChildren<Camera>();
         }
         
         if(arMode)

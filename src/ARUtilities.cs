@@ -27,9 +27,7 @@ public static class ARUtilities
         var checkTask = Session.CheckApkAvailability();
 
         // Wait until task completes
-        var customInst=checkTask.WaitForCompletion();
-
-        yield return customInst;
+        yield return checkTask.WaitForCompletion();
 
         if (checkTask.Result == ApkAvailabilityStatus.SupportedNotInstalled || 
             checkTask.Result == ApkAvailabilityStatus.SupportedApkTooOld)

@@ -87,9 +87,7 @@ public class ExchangeCanvas : InventoryCanvasManager
     
         public override void OnDrag(RectTransform rect, float planeDistance) 
         {
-            Vector3 pos = new Vector3();
-            pos = (Input.mousePosition);
-            rect.transform.position = pos;
+            rect.transform.position = Input.mousePosition;
         }
  
         public override void OnEndDrag(ItemSlot item)

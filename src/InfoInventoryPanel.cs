@@ -68,8 +68,6 @@ public class InfoInventoryPanel : MonoBehaviour
 		{
 			var selected = canvasManager.Selected;
 			var weapon = selected.item as Weapon;
-			var firearm = selected.item as Firearm;
-			var knife = selected.item as Knife;
 
 			if (weapon != null)
 			{

@@ -11,7 +11,7 @@ public class ShareImagesPerLevel : ScriptableObject
 		{
 			if(!instance)
 			{
-				ShareImagesPerLevel [] temp  = Resources.FindObjectsOfTypeAll<ShareImagesPerLevel >() as ShareImagesPerLevel [];
+				ShareImagesPerLevel [] temp  = Resources.FindObjectsOfTypeAll<ShareImagesPerLevel >();
 				if(temp.Length > 0)
 					instance = temp[0];	
 				else

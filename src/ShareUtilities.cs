@@ -105,7 +105,7 @@ public static class ShareUtilities
 	{
 		if(slot.count <= 0)
 			return 0;
-		var v = Mathf.FloorToInt( (float) slot.count * (float) slot.item.value * multiplier);
+		var v = Mathf.FloorToInt( (float) slot.count * slot.item.value * multiplier);
 		return v > 0 ? v : 1;
 	}
 
