@@ -357,16 +357,16 @@ public class GroupExchangeCanvas : InventoryCanvasManager
         AnalyticsEvent.Custom("auto_share", null);
     }
 
-    public void Subdivision(ItemSlot[] array)
+    public void Subdivision(ItemSlot[] slots)
     {
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < slots.Length; i++)
         {
             if(i%3 == 0){
-                ExchangeItem(array[i], tradingTableInventory, secondOtherCharacterInventoryUI);
+                ExchangeItem(slots[i], tradingTableInventory, secondOtherCharacterInventoryUI);
             }else if(i%3 == 1){
-                ExchangeItem(array[i], tradingTableInventory, firstOtherCharacterInventoryUI);
+                ExchangeItem(slots[i], tradingTableInventory, firstOtherCharacterInventoryUI);
             }else{
-                ExchangeItem(array[i], tradingTableInventory, activeCharacterInventoryUI);
+                ExchangeItem(slots[i], tradingTableInventory, activeCharacterInventoryUI);
             }
         }
     }
@@ -394,12 +394,12 @@ public class GroupExchangeCanvas : InventoryCanvasManager
 
     private ItemSlot PickItem(List<ItemSlot> items, bool lowest = false){
         ItemSlot itemSlot = null;
-        foreach (ItemSlot itemSlot2 in items)
+        foreach (ItemSlot candidate in items)
         {
-            if(!lowest && !(itemSlot2 is DisabledItemSlot) && (itemSlot == null || (itemSlot2.item.value > itemSlot.item.value))
-            || lowest && !(itemSlot2 is DisabledItemSlot) && (itemSlot == null || (itemSlot2.item.value < itemSlot.item.value)))
+            if(!lowest && !(candidate is DisabledItemSlot) && (itemSlot == null || (candidate.item.value > itemSlot.item.value))
+            || lowest && !(candidate is DisabledItemSlot) && (itemSlot == null || (candidate.item.value < itemSlot.item.value)))
             {
-                itemSlot = itemSlot2;
+                itemSlot = candidate;
             }
         }
 

@@ -35,7 +35,7 @@ public class TradeInventoryUI : IconInventoryUI
 
     public override void CreateInventoryItems<T>(Character character)
     {
-        Item weaponSlot = character.HeldWeapon;
+        Item weapon = character.HeldWeapon;
         int i = 0;
         int children = itemGrid.childCount;
 
@@ -63,7 +63,7 @@ public class TradeInventoryUI : IconInventoryUI
             slot.item = item;
             slot.count = character.inventory.Count(item);
 
-            if (slot.item == weaponSlot)
+            if (slot.item == weapon)
             {
                 canvasManager.Equipped = slot;
             }
