@@ -48,21 +48,21 @@ namespace TMPro
 		// The size the given text takes when drawn, as TMP_Text.GetPreferredValues(string) gives it.
 		public Vector2 GetPreferredValues(string sourceText)
 		{
-			string[] lines = sourceText.Split('\n');
-			int widest = 0;
-			foreach (string line in lines)
-				widest = Math.Max(widest, line.Length);
-			return new Vector2(widest * CharacterWidth, lines.Length * LineHeight);
+			return Measure(sourceText, false);
 		}
 
 		public Vector2 GetRenderedValues(bool onlyVisibleCharacters)
 		{
-			if (string.IsNullOrEmpty(text))
-				return Vector2.zero;
-			string[] lines = text.Split('\n');
+			return string.IsNullOrEmpty(text) ? Vector2.zero : Measure(text, onlyVisibleCharacters);
+		}
+
+		// The widest line and the line count, in glyph boxes; trimmed lines leave out trailing blanks.
+		static Vector2 Measure(string sourceText, bool trimmed)
+		{
+			string[] lines = sourceText.Split('\n');
 			int widest = 0;
 			foreach (string line in lines)
-				widest = Math.Max(widest, (onlyVisibleCharacters ? line.TrimEnd() : line).Length);
+				widest = Math.Max(widest, (trimmed ? line.TrimEnd() : line).Length);
 			return new Vector2(widest * CharacterWidth, lines.Length * LineHeight);
 		}
 	}
